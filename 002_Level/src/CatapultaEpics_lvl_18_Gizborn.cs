@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using Level.Gizborn;
+using Belmera.Common.Events;
+using Belmera.Game.Assembly.Gameplay;
+using Belmera.Game.Camera;
+using Belmera.Game.LevelObject;
+using Belmera.Utils.Extension;
+using Belmera.Utils.Singleton;
+using Belmera.Utils.Timer;
+using UnityEngine;
+
+public class CatapultaEpics_lvl_18_Gizborn : BaseGizborn
+{
+    [SerializeField] [StatesListSelector] private LevelObjectStatesList statesActions;
+
+    protected override void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
+    {
+        base.CurrentLevelObject(levelObjectEvent);
+        
+        // When the object enters any listed state, every target is set to caught and one shoot
+        // event fires per target.
+        if (statesActions.Contains(levelObjectEvent.Target.CurrentStateName))
+        {
+            for (int i = 0; i < _listTrabushetTarget.Count; i++)
+            {
+                _listTrabushetTarget[i].SelectStateCatched();
+                // Invoked inside the loop, so listeners get as many calls as there are targets.
+                BaseGizborn.GizbornShootHandler?.Invoke();
+            }
+        }
+    }
+    protected override void FindTarget<T>()
+    {
+        // The type argument is ignored; this class always searches for wall targets.
+        base.FindTarget<WallEpics_lvl_18_Target>();
+    }
+}

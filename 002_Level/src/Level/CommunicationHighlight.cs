@@ -1,0 +1,13 @@
+namespace Level
+{
+    public enum CommunicationHighlight
+    {
+        Catapulta,
+        Ballista,
+        Trebuchet,
+        Kelt,
+        Slow,
+        Fear,
+        Ban
+    }
+}

@@ -1,0 +1,14 @@
+namespace Level.Dialogs
+{
+    public enum Hero
+    {
+        NONE,
+        ROBIN,
+        JOHN,
+        WILL,
+        TUCK,
+        MARY,
+        IVANHOE,
+        NANNY
+    }
+}

@@ -1,0 +1,9 @@
+namespace Level.Gizborn
+{
+    public enum GizbornMechanismEventType
+    {
+        Processing,
+        Update,
+        Fire
+    }
+}

@@ -1,0 +1,8 @@
+namespace Level
+{
+    public enum HighlightEventType
+    {
+        Activ, 
+        Deactiv
+    }
+}

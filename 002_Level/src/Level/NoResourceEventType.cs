@@ -1,0 +1,8 @@
+namespace Level
+{
+    public enum NoResourceEventType
+    {
+        NO_RESOURCE,
+        STOP_BLINK
+    }
+}

@@ -1,0 +1,11 @@
+namespace Level.Tutorial
+{
+    public enum Position
+    {
+        Left,
+        Right,
+        Top,
+        Middle,
+        Bottom
+    }
+}

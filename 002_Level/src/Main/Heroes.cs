@@ -1,0 +1,12 @@
+namespace Main
+{
+    public enum Heroes
+    {
+        Robin,
+        John,
+        Will,
+        Tuck,
+        Mary,
+        Ivanhoe
+    }
+}

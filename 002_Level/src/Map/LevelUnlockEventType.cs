@@ -1,0 +1,7 @@
+namespace Map
+{
+    public enum LevelUnlockEventType
+    {
+        Unlocked
+    }
+}

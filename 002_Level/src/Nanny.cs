@@ -1,0 +1,113 @@
+using DG.Tweening;
+using Belmera.Common.Events;
+using Belmera.Game.LevelObject;
+using Belmera.Utils.Singleton;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class Nanny : MonoBehaviour
+{
+    [SerializeField] private GameObject porridgePrefab;
+    [SerializeField] private List<string> statesChooseHero; 
+    [SerializeField] private List<string> statesShootHero;
+    [SerializeField] private float flyPorridgeDuration = 0.5f;
+    private Porridge[] heroes;
+    private List<Porridge> heroesList;
+    private LevelObject levelObject;
+
+    private void Start()
+    {
+        levelObject = GetComponent<LevelObject>();
+        heroesList = new List<Porridge>();
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+    }
+
+    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    {
+        // A single state may appear in both lists, so targets are recalculated before a shot is
+        // made.
+        if (obj.EventSubtype == LevelObjectEventType.STATE_CHANGED && obj.Target == levelObject &&
+            statesChooseHero.Contains(obj.Target.CurrentStateName))
+        {
+            CalculateListTargets();
+        }
+
+        if (obj.EventSubtype == LevelObjectEventType.STATE_CHANGED && obj.Target == levelObject &&
+            statesShootHero.Contains(obj.Target.CurrentStateName))
+        {
+            Shoot();
+        }
+    }
+
+    /// <summary>
+    /// Only heroes that are not busy can be targeted. With none available, the nanny goes back to
+    /// idle.
+    /// </summary>
+    private void CalculateListTargets()
+    {
+        heroes = FindObjectsOfType<Porridge>();
+        // When there are no heroes the list is not cleared, yet the count check below still resets
+        // because the list stays as it was.
+        if (heroes.Length == 0) { ResetShoot(); }
+        else
+        {
+            heroesList.Clear();
+            foreach (var hero in heroes)
+            {
+                if (!hero.IsBusy) { heroesList.Add(hero); }
+            }
+        }
+        if (heroesList.Count == 0) { ResetShoot(); }
+    }
+
+    /// <summary>
+    /// Keeps the digits of the current state name. Example: "Shoot 2" becomes "Idle 2"; a name with
+    /// no digits becomes "Idle 0".
+    /// </summary>
+    private void ResetShoot()
+    {
+        string strResult = "";
+        var arrayChar = levelObject.CurrentStateName.Where(c => char.IsDigit(c));
+        var combinedResult = string.Join(strResult, arrayChar);
+        int.TryParse(combinedResult, out var num);
+        levelObject.CurrentStateName = "Idle " + num;
+    }
+
+    private void Shoot()
+    {
+        // Fires only when the state name contains "Shoot" and a target exists.
+        if (heroesList.Count > 0 && levelObject.CurrentStateName.Contains("Shoot"))
+        {
+            int randomIndex = Random.Range(0, heroesList.Count);
+            // The 0.58-second wait lines the porridge spawn up with the throw animation.
+            StartCoroutine(WaitShootAnimationNanny(randomIndex, 0.58f));
+        }
+    }
+
+    /// <summary>
+    /// The hero is picked by index, so the list has to stay unchanged until the shot lands.
+    /// </summary>
+    private IEnumerator WaitShootAnimationNanny(int randomIndex, float duration)
+    {
+        yield return new WaitForSeconds(duration);
+        GameObject porridge = Instantiate(porridgePrefab, new Vector3(2.33f, 1.57f, 0), Quaternion.identity);
+        Sequence sequence = DOTween.Sequence();
+        // A single jump two units high, arriving just as ShotTarget's wait ends.
+        sequence.Append(porridge.transform.DOJump(heroesList[randomIndex].transform.position, 2, 1, flyPorridgeDuration));
+        StartCoroutine(ShotTarget(porridge, sequence, randomIndex));
+    }
+
+    private IEnumerator ShotTarget(GameObject porridge, Sequence sequence, int randomIndex)
+    {
+        yield return new WaitForSeconds(flyPorridgeDuration);
+        heroesList[randomIndex].SelectStatePorridge();
+        Destroy(porridge);
+    }
+
+    private void OnDestroy()
+    {
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+namespace Profile {
+	[Serializable]
+	public enum SkinType {
+		STANDART,
+		THIEF,
+		RICH
+	}
+}

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Linq;
+using Belmera.Common.Events;
+using Belmera.Game.LevelObject;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+/// <summary>
+/// Keeps the sibling Stated3DObject components in step with one level object's current animator
+/// state.
+/// </summary>
+public class Stated3DObjectsGroup : MonoBehaviour
+{
+    private List<Stated3DObject> _statedObjects;
+
+    private LevelObject _levelObject;
+
+    private void Start()
+    {
+        // Subscribes before the first sync so a state change after Start still reaches the stated
+        // objects.
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(TriggeredEvent);
+        
+        _statedObjects = GetComponents<Stated3DObject>().ToList();
+        // SetLevelObject must have run before Start, since this reads the current state of the
+        // stored level object.
+        DisableTools(_levelObject);
+    }
+
+    public void SetLevelObject(LevelObject levelObject)
+    {
+        _levelObject = levelObject;
+    }
+    
+    
+    private void TriggeredEvent(LevelObjectEvent obj)
+    {
+        // Only state changes of this group's own level object count; events for other objects are
+        // ignored.
+        if (obj.Target == _levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged)
+        {
+            DisableTools(obj.Target);
+        }
+    }
+
+    private void DisableTools(LevelObject levelObject)
+    {
+        foreach (var statedObject in _statedObjects)
+        {
+            statedObject.CheckState(levelObject.CurrentState.AnimatorStateName);
+        }
+    }
+
+    private void OnDisable()
+    {
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(TriggeredEvent);
+    }
+}

@@ -1,0 +1,40 @@
+using Profile;
+using Belmera.Common.Events;
+using Belmera.Common.Profiles;
+using Belmera.Game.Resources;
+using Belmera.Game.Serialization;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+public class SwordResourceIcon : MonoBehaviour
+{
+    [SerializeField] private Resource resouce;
+
+    private void Start()
+    {
+        SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceChanded);
+        // Called with no event so the icon reflects current ownership at start.
+        OnResourceChanded();
+    }
+
+    private void OnResourceChanded(ResourceValueEvent obj = null)
+    {
+        // Only additions of this icon's own resource re-check ownership; a null event always
+        // re-checks.
+        if (obj!=null)
+        {
+            if (obj.EventSubtype != ResourceValueEventType.ResourceAdded)
+                return;
+            if (obj.Target.Resource!=resouce)
+                return;
+        }
+        
+        var haveMilitary = ResourceMarket.HaveResource(resouce, 1);
+        gameObject.SetActive(haveMilitary);
+    }
+
+    private void OnDestroy()
+    {
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceChanded);
+    }
+}

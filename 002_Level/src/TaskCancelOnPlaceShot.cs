@@ -1,0 +1,50 @@
+using Level.Gizborn;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+public class TaskCancelOnPlaceShot : MonoBehaviour
+{
+    private void Start()
+    {
+        BaseGizborn.GizbornShootHandler += OnGizbornShot;
+    }
+
+    /// <summary>
+    /// When a shot is fired, cancels this object's current work task and sends the tagged object
+    /// from its special action back to base.
+    /// </summary>
+    private void OnGizbornShot()
+    {
+        var component = GetComponent<WorkComponent>();
+        if (component == null)
+        {
+            return;
+        }
+
+        var task = component.CurrentTask;
+        if (task == null)
+        {
+            return;
+        }
+
+        SceneSingleton<TaskManager>.Instance.CancelTask(task);
+        // Needs an object tagged as read here in the scene; without it the lookup returns null
+        // before GetComponent is reached.
+        var robin = GameObject.FindGameObjectWithTag("Robin").GetComponent<LevelObject>();
+        if (robin!= null)
+        {
+            if (robin.CurrentStateName == "SpecialAction")
+            {
+                robin.CurrentStateName = "RunToBase";
+            }
+        }
+    }
+
+    private void OnDestroy()
+    {
+        BaseGizborn.GizbornShootHandler -= OnGizbornShot;
+    }
+}
