@@ -88,7 +88,7 @@ public class AchievementCounter : MonoBehaviour
         // Game mode 0 always counts as three stars for the results window.
         if (profile.GameMode == 0) starsCount = 3;
 
-        GameModeType mode = (GameModeType) profile.GameMode;
+        GameMode mode = profile.GameMode;
 
         string levelNum = levelConfig.LevelNum;
 

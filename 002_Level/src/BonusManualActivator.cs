@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Level;
-using Belmera.Game.UI.Windows;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 using GameLevel = Belmera.Game.Level.Level;

@@ -2,12 +2,8 @@ using System;
 using System.Linq;
 using Level.Gizborn;
 using Belmera.Common.Events;
-using Belmera.Game.Assembly.Gameplay;
-using Belmera.Game.Camera;
 using Belmera.Game.LevelObject;
-using Belmera.Utils.Extension;
 using Belmera.Utils.Singleton;
-using Belmera.Utils.Timer;
 using UnityEngine;
 
 public class CatapultaEpics_lvl_18_Gizborn : BaseGizborn

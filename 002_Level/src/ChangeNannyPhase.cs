@@ -26,7 +26,7 @@ public class ChangeNannyPhase : MonoBehaviour
 	private void OnResourceValueChanged(ResourceValueEvent resourceValueEvent)
 	{
 		// Reacts only to value changes of the lever resource itself.
-		if (resourceValueEvent.EventSubtype == ResourceValueEventType.VALUE_CHANGED && resourceValueEvent.Target.Resource == leverResource)
+		if (resourceValueEvent.EventSubtype == ResourceValueEventType.ValueChanged && resourceValueEvent.Target.Resource == leverResource)
 		{
 			if (ResourceMarket.GetResourceInGame(leverResource) == 1)
 			{

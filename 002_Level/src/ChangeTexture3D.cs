@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Profile;
 using Belmera.Common.Profiles;
-using Belmera.Game.Character;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 

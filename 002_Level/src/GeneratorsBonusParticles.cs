@@ -2,7 +2,6 @@ using UnityEngine;
 using Belmera.Utils.Singleton;
 using Belmera.Common.Events;
 using Belmera.Game.Bonuses;
-using Belmera.Utils.Extension;
 
 public class GeneratorsBonusParticles : MonoBehaviour
 {

@@ -31,7 +31,7 @@ public class GizbornAnimations : MonoBehaviour
 
     private void OnLevelObjectEvent(LevelObjectEvent obj)
     {
-        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.STATE_CHANGED)
+        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged)
         {
             // Every pair whose state matches plays its clip; if several match, the last one wins.
             foreach (var pair in pairs)

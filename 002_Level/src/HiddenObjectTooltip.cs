@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Belmera.Common.Localization;
 using Belmera.Utils.Singleton;
-using Belmera.Utils.Tweener;
 using Belmera.Game.Resources;
 using TMPro;
 using UnityEngine;

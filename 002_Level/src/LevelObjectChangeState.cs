@@ -29,7 +29,7 @@ public class LevelObjectChangeState : MonoBehaviour
 		// entries may fire from one change.
 		foreach (var setting in settings)
 		{
-			if (obj.EventSubtype == LevelObjectEventType.STATE_CHANGED &&
+			if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged &&
 				obj.Target == currentLevelObject &&
 				setting.statesNameSourceObject.Contains(obj.Target.CurrentStateName))
 			{

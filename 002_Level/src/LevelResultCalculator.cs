@@ -1,10 +1,7 @@
 using Level;
 using Profile;
-using Belmera.Common;
 using Belmera.Common.Profiles;
 using Belmera.Game.Level;
-using Belmera.Game.Progress;
-using Belmera.Game.UI.Windows;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,9 +19,9 @@ public class LevelResultCalculator
 
         var profile = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
 
-        // Standard mode uses float.MaxValue, which fails every time threshold; the stars are then
+        // Free mode uses float.MaxValue, which fails every time threshold; the stars are then
         // forced back to 3.
-        float time = profile.GameMode == GameModes.Standard ? float.MaxValue : SceneSingleton<GameLevel>.Instance.CurrentLevelTime;
+        float time = profile.GameMode == GameMode.Free ? float.MaxValue : SceneSingleton<GameLevel>.Instance.CurrentLevelTime;
 
         // Each threshold passed costs one star. If the time only exceeds ThreeStarsTime the result
         // is 2, and exceeding all three gives 0.
@@ -42,7 +39,7 @@ public class LevelResultCalculator
             starsCount--;
         }
 
-        if (profile.GameMode == GameModes.Standard)
+        if (profile.GameMode == GameMode.Free)
         {
             starsCount = 3;
         }

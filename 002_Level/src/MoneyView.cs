@@ -2,14 +2,11 @@ using UnityEngine;
 using Belmera.Utils.Singleton;
 using Belmera.Game.LevelObject;
 using TMPro;
-using Localization;
-using PlayerProfile;
 using Profile;
 using Belmera.Common.Localization;
 using Belmera.Common.Profiles;
 using Belmera.Game.Resources;
 using Belmera.Common.Events;
-using Map.Shop;
 
 public class MoneyView : MonoBehaviour
 {

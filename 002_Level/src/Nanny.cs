@@ -28,13 +28,13 @@ public class Nanny : MonoBehaviour
     {
         // A single state may appear in both lists, so targets are recalculated before a shot is
         // made.
-        if (obj.EventSubtype == LevelObjectEventType.STATE_CHANGED && obj.Target == levelObject &&
+        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
             statesChooseHero.Contains(obj.Target.CurrentStateName))
         {
             CalculateListTargets();
         }
 
-        if (obj.EventSubtype == LevelObjectEventType.STATE_CHANGED && obj.Target == levelObject &&
+        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
             statesShootHero.Contains(obj.Target.CurrentStateName))
         {
             Shoot();

@@ -36,7 +36,7 @@ public class NannyChangeState : MonoBehaviour
         {
             // Every setting whose source state matches fires, so two settings for one state both
             // apply in list order.
-            if (obj.EventSubtype == LevelObjectEventType.CurrentStateChange && obj.Target == currentLevelObject &&
+            if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == currentLevelObject &&
                 obj.Target.CurrentStateName == setting.stateNameSourceObject)
             {
                 LevelObject destinationLevelObject =

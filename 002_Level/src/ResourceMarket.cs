@@ -1,9 +1,9 @@
 using System.Linq;
 using Belmera.Common.Events;
 using Belmera.Common.Profiles;
-using Belmera.Game.LevelObject.Components.Resource;
 using Belmera.Game.Resources;
 using Belmera.Utils.Singleton;
+using Profile;
 using UnityEngine;
 
 using GameLevel = Belmera.Game.Level.Level;

@@ -29,7 +29,7 @@ public class RobinCancelTask : MonoBehaviour
 
     private void OnLevelObjectEvent(LevelObjectEvent obj)
     {
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChange && obj.Target == levelObject &&
+        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
             statesForCancelTask.Contains(obj.Target.CurrentStateName))
         {
             // Looks up the tagged worker on every matching event; it must exist or GetComponent

@@ -35,7 +35,7 @@ public class SkinWindow : MonoBehaviour{
     }
 
     void OnResourceValueChanged(ResourceValueEvent resourceValueEvent){
-        if (resourceValueEvent.EventSubtype == ResourceValueEventType.Changed &&
+        if (resourceValueEvent.EventSubtype == ResourceValueEventType.ResourceAdded &&
             skinResources.Contains(resourceValueEvent.Target.Resource)) {
             // Uses the second sprite of the resource, so every listed skin resource needs at least
             // two sprites.

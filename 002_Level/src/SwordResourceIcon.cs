@@ -2,7 +2,6 @@ using Profile;
 using Belmera.Common.Events;
 using Belmera.Common.Profiles;
 using Belmera.Game.Resources;
-using Belmera.Game.Serialization;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 

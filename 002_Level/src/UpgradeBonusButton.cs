@@ -1,4 +1,3 @@
-using Level.UI.Windows;
 using Profile;
 using Belmera.Common.Profiles;
 using Belmera.Game.Resources;

@@ -43,7 +43,7 @@ namespace GameCursor
         
 
         /// <summary>
-        /// MouseOut always restores the normal cursor. Any other event shows the active cursor only
+        /// Leaving always restores the normal cursor. Any other event shows the active cursor only
         /// for objects whose current state has tasks.
         /// </summary>
         private void OnLevelMouseEvent(LevelMouseEvent levelMouseEvent)
@@ -56,7 +56,7 @@ namespace GameCursor
 
             // Checked before the task check, so leaving an object without tasks still resets the
             // cursor.
-            if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseOut)
+            if (levelMouseEvent.EventSubtype == LevelMouseEventType.HoverExitLevelObject)
             {
                 ShowCursor(_normalCursor);
                 return;

@@ -1,21 +1,14 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using Belmera.Common.Events;
-using Belmera.Common.Level;
 using Belmera.Common.Localization;
 using Belmera.Common.Profiles;
 using Belmera.Common.SceneManagement;
 using Belmera.Common.Triggers;
-using Belmera.Common.Triggers.TriggerHandlers;
 using Belmera.Game.Level;
-using Belmera.Game.LevelObject.Components;
 using Belmera.Game.TaskManagement;
-using Belmera.Game.TaskManagement.TaskActivityCheckers;
-using Belmera.Game.TaskManagement.TaskStates;
-using Belmera.Game.TaskManagement.TaskTargetResolvers;
 using Belmera.Game.Resources;
 using Belmera.Utils;
-using Belmera.Utils.Mathf;
 using Belmera.Utils.Singleton;
 using Belmera.Utils.Tags;
 using UnityEngine;
@@ -24,11 +17,7 @@ using Profile;
 using TMPro;
 using UnityEngine.SceneManagement;
 using Belmera.Common.Audio;
-using Belmera.Game.Castle;
-using Belmera.Game.LevelObject.Components.Producer.BasketStoragePickComponentBehaviours.Baskets;
 using Belmera.Game.LevelObject.Components.Producer.ObjectProducer;
-using Belmera.Game.LevelObject.Components.Producer;
-using Belmera.Game.LevelObject.Components.Producer.SequentialProducers;
 using Belmera.Game.LevelObject.Components.Work;
 
 namespace Level
@@ -133,9 +122,8 @@ namespace Level
             else if (timeInSeconds > t2)
             {
                 _t1 = (int)(t1 - timeInSeconds);
-                // Finishing between t2 and t1 scores t1 itself, not the seconds saved shown in
-                // _t1.
-                _score = (int)(t1);
+                // Finishing between t2 and t1 scores the seconds saved, as shown in _t1.
+                _score = _t1;
             }
             else if (timeInSeconds > t3)
             {

@@ -139,7 +139,7 @@ namespace Level.Bonuses
             {
                 return;
             }
-            Bonus[] bonuses = _bonuses.bonuses;
+            var bonuses = _bonuses.bonuses;
             foreach (Bonus bonus in bonuses)
             {
                 SceneSingleton<Belmera.Common.Events.EventManager>.Instance.DispatchEvent(new BonusButtonEvent(BonusButtonEventType.BonusActivated, bonus));
@@ -172,10 +172,9 @@ namespace Level.Bonuses
             {
                 return;
             }
-            // Time.deltaTime is already scaled, so multiplying by timeScale counts game speed
-            // twice. For example, at speed 2 the timer advances 4 times real time. This timer also
-            // stops while the level is paused or not started.
-            _currentCooldown += Time.deltaTime * Time.timeScale;
+            // Time.deltaTime is already scaled by game speed. This timer stops while the level is
+            // paused or not started.
+            _currentCooldown += Time.deltaTime;
             if (_bonusActive)
             {
                 // While the bonus is active, the fill tracks the active duration; after that, the

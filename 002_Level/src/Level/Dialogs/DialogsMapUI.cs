@@ -434,14 +434,14 @@ namespace Level.Dialogs
             DialogText component = textPrefabs[indexDialog].GetComponent<DialogText>();
             switch (dialog.HeroPos)
             {
-                case HeroPos.LEFT1:
-                case HeroPos.LEFT2:
+                case HeroPos.hero11:
+                case HeroPos.hero12:
                     component.leftActive = true;
                     component.rightActive = false;
                     ShowText(dialog, component.Left, component.LeftTextName, component.LeftTextDialog);
                     break;
-                case HeroPos.RIGHT1:
-                case HeroPos.RIGHT2:
+                case HeroPos.hero21:
+                case HeroPos.hero22:
                     component.leftActive = false;
                     component.rightActive = true;
                     ShowText(dialog, component.Right, component.RightTextName, component.RightTextDialog);

@@ -1,18 +1,13 @@
 using Belmera.Common.Localization;
 using Belmera.Common.Triggers;
-using Belmera.Game.Building;
 using Belmera.Game.LevelObject;
-using Belmera.Game.LevelObject.Components.Infantry;
 using Belmera.Game.TaskManagement;
-using Belmera.Game.Tree;
 using Belmera.Utils.Tags;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Belmera.Game.Level;
 using Belmera.Common.Events;
-using Belmera.Game.Castle;
-using Belmera.Game.LevelObject.Components.Placement;
 
 namespace Level.Tutorial
 {

@@ -1,9 +1,6 @@
 using Belmera.Common.Events;
 using Belmera.Common.Triggers;
-using Belmera.Common.Triggers.TriggerHandlers;
-using Belmera.Game.LevelObject.Components;
 using Belmera.Game.LevelObject.Components.Work;
-using Belmera.Game.TaskManagement.TaskTargetResolvers;
 using UnityEngine;
 
 namespace Level.Tutorial

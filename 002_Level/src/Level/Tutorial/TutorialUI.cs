@@ -186,7 +186,7 @@ namespace Level.Tutorial
         {
             // Positions ordered after Right in the enum ignore background clicks, so the enum
             // order decides this.
-            if (_currentTutorial.Position > Tutorial.TutorialPosition.Right)
+            if (_currentTutorial.Position > Position.Right)
             {
                 return;
             }

@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine (not the real engine): sprite and skinned mesh renderers as plain data.
+namespace UnityEngine
+{
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+
+    /// <summary>The UI root; plain data here (it lives in UnityEngine, not UnityEngine.UI, as in the engine).</summary>
+    [RequireComponent(typeof(RectTransform))]
+    public class Canvas : Behaviour
+    {
+    }
+}
