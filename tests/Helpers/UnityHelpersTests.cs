@@ -115,10 +115,10 @@ namespace Tests.Helpers
             var filter = new GameObject("Mesh").AddComponent<MeshFilter>();
             filter.sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up } };
             filter.transform.position = new Vector3(10, 0, 0);
-            filter.transform.localScale = new Vector3(2, 2, 2);
+            filter.transform.localScale = new Vector3(2, 1, 1);
 
-            Assert.Equal(1, filter.ClosestVertex(new Vector3(12.1f, 0, 0)));
-            Assert.Equal(2, filter.sharedMesh.ClosestVertex(new Vector3(0, 0.9f, 0)));
+            Assert.Equal(2, filter.ClosestVertex(new Vector3(11.2f, 0.9f, 0)));
+            Assert.Equal(1, filter.sharedMesh.ClosestVertex(new Vector3(1.2f, 0.9f, 0)));
             Assert.Equal(0, new Mesh().ClosestVertex(Vector3.one));
         }
 
