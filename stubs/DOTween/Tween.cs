@@ -124,29 +124,29 @@ namespace DG.Tweening
             DOTweenComponent.Add(this);
         }
 
-        public Sequence Append(Tween t) => Insert(duration, t);
+        public Sequence Append(Tween t) => Revive().Insert(duration, t);
 
-        public Sequence Join(Tween t) => Insert(_lastAt, t);
+        public Sequence Join(Tween t) => Revive().Insert(_lastAt, t);
 
         public Sequence Insert(float atPosition, Tween t)
         {
             DOTweenComponent.Remove(t);
             t.owner = this;
-            return Add(t, atPosition, null);
+            return Revive().Add(t, atPosition, null);
         }
 
-        public Sequence AppendCallback(TweenCallback callback) => Add(null, duration, callback);
+        public Sequence AppendCallback(TweenCallback callback) => Revive().Add(null, duration, callback);
 
         /// <summary>
         /// Adding to a killed sequence starts it over with only the new part; adding to a finished one plays
         /// the new part from where it ended.
         /// </summary>
-        private Sequence Add(Tween t, float at, TweenCallback callback)
+        private Sequence Revive()
         {
             if (killed)
             {
                 _items.Clear();
-                duration = _lastAt = at = 0;
+                duration = _lastAt = 0;
                 _previousLocal = -1f;
                 Rewind();
             }
@@ -159,6 +159,11 @@ namespace DG.Tweening
             {
                 DOTweenComponent.Add(this);
             }
+            return this;
+        }
+
+        private Sequence Add(Tween t, float at, TweenCallback callback)
+        {
             _items.Add((t, at, callback));
             _lastAt = at;
             duration = Math.Max(duration, at + (t?.FullDuration ?? 0));

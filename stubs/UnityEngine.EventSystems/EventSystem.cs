@@ -92,22 +92,6 @@ namespace UnityEngine.EventSystems
         [System.NonSerialized] private GameObject[] _pressed = new GameObject[3];
         [System.NonSerialized] private GameObject[] _clickTargets = new GameObject[3];
 
-        public static EventSystem current
-        {
-            get => _current;
-            set => _current = value;
-        }
-
-        public bool IsPointerOverGameObject() => Target() != null;
-
-        protected override void OnEnable()
-        {
-            if (_current == null)
-            {
-                _current = this;
-            }
-        }
-
         protected override void OnDisable()
         {
             if (_current == this)
@@ -118,6 +102,11 @@ namespace UnityEngine.EventSystems
 
         private void Update()
         {
+            // The first enabled event system to run is the current one; a destroyed or disabled one gives way.
+            if (_current == null)
+            {
+                _current = this;
+            }
             if (_current != this)
             {
                 return;

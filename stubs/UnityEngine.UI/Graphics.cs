@@ -7,18 +7,11 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color _color = Color.white;
-        [SerializeField] private bool _raycastTarget = true;
 
         public virtual Color color
         {
             get => _color;
             set => _color = value;
-        }
-
-        public virtual bool raycastTarget
-        {
-            get => _raycastTarget;
-            set => _raycastTarget = value;
         }
     }
 

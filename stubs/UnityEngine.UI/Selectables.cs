@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
 
@@ -160,8 +159,6 @@ namespace UnityEngine.UI
             get => _allowSwitchOff;
             set => _allowSwitchOff = value;
         }
-
-        public bool AnyTogglesOn() => _toggles.Exists(t => t.isOn);
 
         internal bool AnyOtherOn(Toggle toggle) => _toggles.Exists(t => t != toggle && t.isOn);
 

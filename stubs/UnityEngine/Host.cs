@@ -16,9 +16,6 @@ namespace UnityEngine
         /// <summary>The UI object under the pointer, read by the EventSystem.</summary>
         internal static GameObject Pointer;
 
-        /// <summary>For stand-ins that keep state of their own (tweens, event system) to clear it.</summary>
-        internal static event Action Resetting;
-
         /// <summary>Destroys every object at once (DontDestroyOnLoad ones too), resets Time, Input, pointer and scenes.</summary>
         public static void Reset()
         {
@@ -26,13 +23,12 @@ namespace UnityEngine
             Contacts.Reset();
             Screen.Reset();
             Cursor.Reset();
+            GameWindow.Reset();
             Time.Reset();
             Input.Reset();
             Random.Reseed();
             Pointer = null;
-            Application.productName = "Game";
             SceneManagement.SceneManager.Reset();
-            Resetting?.Invoke();
         }
 
         /// <summary>Plays frames: Start, input, contacts and mouse, Update, coroutines, LateUpdate, end of frame, destroys, scene load.</summary>

@@ -54,7 +54,7 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         public static bool isPlaying => true;
-        public static string productName { get; internal set; } = "Game";
+        public static string productName => "Game";
 
         /// <summary>A folder of its own per process, kept across Host.Reset.</summary>
         public static string persistentDataPath

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Support
 {
-    public static class Scene
+    public static class SceneObjects
     {
         /// <summary>
         /// Adds a component as a scene file would: the fields set before Awake and OnEnable. An active object is

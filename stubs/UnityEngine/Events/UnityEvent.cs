@@ -16,11 +16,11 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<Delegate> _listeners = new List<Delegate>();
 
-        protected void Add(Delegate listener) => (_listeners ??= new List<Delegate>()).Add(listener);
+        private protected void Add(Delegate listener) => (_listeners ??= new List<Delegate>()).Add(listener);
 
-        protected void Remove(Delegate listener) => _listeners?.Remove(listener);
+        private protected void Remove(Delegate listener) => _listeners?.RemoveAll(l => l.Equals(listener));
 
-        protected Delegate[] Listeners => _listeners?.ToArray() ?? Array.Empty<Delegate>();
+        private protected Delegate[] Listeners => _listeners?.ToArray() ?? Array.Empty<Delegate>();
 
         public void RemoveAllListeners() => _listeners?.Clear();
     }

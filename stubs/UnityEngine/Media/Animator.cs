@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        [System.NonSerialized] private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        [System.NonSerialized] private readonly Dictionary<string, int> _integers = new Dictionary<string, int>();
 
         /// <summary>Stand-in only: the state name the last Play call named (null before any).</summary>
         public string LastPlayedState { get; private set; }
@@ -17,14 +15,8 @@ namespace UnityEngine
             LastPlayedState = stateName;
         }
 
-        public void SetInteger(string name, int value) => _parameters[name] = value;
-        public void SetFloat(string name, float value) => _parameters[name] = value;
-        public void SetBool(string name, bool value) => _parameters[name] = value;
-        public void SetTrigger(string name) => _parameters[name] = true;
-        public int GetInteger(string name) => Get(name, 0);
-        public float GetFloat(string name) => Get(name, 0f);
-        public bool GetBool(string name) => Get(name, false);
+        public void SetInteger(string name, int value) => _integers[name] = value;
 
-        private T Get<T>(string name, T fallback) => _parameters.TryGetValue(name, out var value) && value is T t ? t : fallback;
+        public int GetInteger(string name) => _integers.TryGetValue(name, out int value) ? value : 0;
     }
 }

@@ -1,12 +1,10 @@
-// Stand-in for UnityEngine (not the real engine): sprite and skinned mesh renderers as plain data.
+// Stand-in for UnityEngine (not the real engine): sprite and skinned mesh renderers and the UI canvas as plain data.
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class SkinnedMeshRenderer : Renderer

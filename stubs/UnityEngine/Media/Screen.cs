@@ -13,6 +13,7 @@ namespace UnityEngine
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
 
+        /// <summary>What the player's display would be; the host sets another size with it (Reset restores 1920x1080).</summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
