@@ -38,7 +38,6 @@ public static class Program
     private static LevelButton _levelButton;
     private static LevelButtonTooltip _tooltip;
     private static GameObject _dialogWindow, _lastButton, _toMap, _chest, _hero;
-    private static Image _bar;
     private static Image[] _stars;
     private static TextMeshProUGUI[] _winTexts;
 
@@ -51,7 +50,7 @@ public static class Program
         return target;
     }
 
-    private static T Named<T>(T asset, string name) where T : Object
+    private static T Named<T>(T asset, string name) where T : UnityEngine.Object
     {
         asset.name = name;
         return asset;
@@ -61,7 +60,7 @@ public static class Program
 
     private static Sprite Art(string name) => Named(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), name);
 
-    /// <summary>A root starts inactive (On activates it once its fields are set); a child follows its parent.</summary>
+    /// <summary>A root starts inactive (On activates it once its fields are set).</summary>
     private static GameObject Go(string name, GameObject parent = null, float x = 0f, bool ui = false)
     {
         var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
@@ -88,13 +87,11 @@ public static class Program
 
     private static GameObject Canvas(string name)
     {
-        var canvas = Go(name, ui: true);
-        ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920f, 1080f);
         var camera = Go("Main Camera");
         camera.tag = "MainCamera";
-        camera.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
+        camera.AddComponent<Camera>();
         On(camera);
-        return canvas;
+        return Go(name, ui: true);
     }
 
     private static void Click(GameObject ui)
@@ -106,8 +103,6 @@ public static class Program
         Host.RunFrames(1);
         Host.SetPointer(null);
     }
-
-    private static void MouseOver(GameObject target) => Host.SetMouse(Camera.main.WorldToScreenPoint(target.transform.position));
 
     private static void BuildMap()
     {
@@ -174,9 +169,7 @@ public static class Program
         Add<MetaObject>(_chest, "resourceName", "meta", "metaResources", new List<Resource> { _meta });
         On(_hero, _chest);
 
-        // The level UI: work bar, tutorial, achievement popup, win window, and the context menu on right clicks.
-        var progress = Go("WorkProgress", ui, ui: true);
-        Add<WorkProgressDrawer>(progress, "_bar", _bar = Img(progress, "Bar"));
+        // The level UI: tutorial, achievement popup, win window, and the context menu on right clicks.
         var tutorial = Go("Tutorial", ui);
         Add<TutorialUI>(tutorial, "_window", Go("TutorialWindow", tutorial, ui: true).transform, "_arrows", new RectTransform[0],
             "_arrowGoodDeeds1", Go("Arrow1", tutorial), "_arrowGoodDeeds2", Go("Arrow2", tutorial), "_arrowAbil1", Go("Arrow3", tutorial));
@@ -213,10 +206,8 @@ public static class Program
         Host.RegisterScene("Map", BuildMap);
         Host.RegisterScene("level_1", BuildLevel);
         var services = Go("Services");
-        foreach (var type in new[] { typeof(EventManager), typeof(ProfileManager), typeof(LocalizationManager), typeof(AudioManager), typeof(SceneSwitcher), typeof(EventSystem) })
-        {
-            services.AddComponent(type);
-        }
+        var types = new[] { typeof(EventManager), typeof(ProfileManager), typeof(LocalizationManager), typeof(AudioManager), typeof(SceneSwitcher), typeof(EventSystem) };
+        Array.ForEach(types, t => services.AddComponent(t));
         On(services);
         SceneManager.LoadScene("Map");
         Host.RunFrames(2);
@@ -229,18 +220,16 @@ public static class Program
         var level = SceneSingleton<GameLevel>.Instance;
         string Hero() => $"{_hero.name} {_hero.GetComponent<LevelObject>().CurrentStateName} at x={_hero.transform.position.x:0.0}";
         Console.WriteLine($"[{SceneManager.GetActiveScene().name}] {level.GetType().Name} started: {level.Started}, free {heroes.name}: {level.GetResourceCount(heroes)}; {Hero()}");
-        MouseOver(_chest);
+        Host.SetMouse(Camera.main.WorldToScreenPoint(_chest.transform.position));
         Host.SetMouseButton(1, true);
         Host.RunFrames(1);
         Host.SetMouseButton(1, false);
         Host.RunFrames(60);
-        Console.WriteLine($"right click on the chest: task '{_chest.GetComponent<WorkComponent>().CurrentTask.Task.name}' taken; 1.2 s later: {Hero()}");
-        Host.SetMouse(Vector3.zero);
-        Host.RunFrames(50);
-        MouseOver(_chest);
-        Host.RunFrames(1);
-        Console.WriteLine($"{Hero()}; the pointer on the chest shows the work bar: {_bar.isActiveAndEnabled}, filled {_bar.fillAmount:P0}");
+        var work = _chest.GetComponent<WorkComponent>();
+        Console.WriteLine($"right click on the chest: task '{work.CurrentTask.Task.name}' taken; 1.2 s later: {Hero()}");
         Host.RunFrames(100);
+        Console.WriteLine($"2 s later: {Hero()}, work on the chest {work.WorkProgress:P0} done");
+        Host.RunFrames(60);
         Console.WriteLine($"task done: chest taken: {_chest == null}, the level holds {level.GetResourceCount(_meta)} {_meta.name}, stopped: {level.Stopped} at {level.CurrentLevelTime:0.0} s");
         var result = profile.GetLevelResult("level_1");
         Console.WriteLine($"level won: win window shown: {_stars[0].isActiveAndEnabled}, stars shown: {_stars.Count(s => s.gameObject.activeSelf)}, " +

@@ -33,9 +33,9 @@ public class MetaObject : MonoBehaviour
     }
 
     void OnLevelObjectEvent(LevelObjectEvent obj){
-        // Grants one unit only when this object's state reaches "AddResource", then destroys
+        // Grants one unit only when this object's state changes to "AddResource", then destroys
         // itself so it cannot be collected twice.
-        if (obj.Target == levelObject && levelObject.CurrentStateName == "AddResource") {
+        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObject.CurrentStateName == "AddResource") {
             var resourceValue = new ResourceValue();
             resourceValue.Resource = objectResource;
             resourceValue.Count = 1;

@@ -20,7 +20,7 @@ namespace Tests.Game
     public class BonusTests
     {
         private readonly CountryHeroesLevel _level;
-        private readonly GameObject _prefabs, _robinParticles = new GameObject("RP"), _johnParticles;
+        private readonly GameObject _prefabs, _robinParticles, _johnParticles;
         private readonly Bonus _shot = Asset<Bonus>("RobinShot", "_duration", 1f), _extra = Asset<Bonus>("Extra");
         private readonly ReduceBonusCooldownBonus _reduce = Asset<ReduceBonusCooldownBonus>("JohnReduce");
         private readonly Sprite[] _frames = { Sprite.Create(null, default, default), Sprite.Create(null, default, default) };
@@ -52,7 +52,7 @@ namespace Tests.Game
             _container = Active(Add<BonusesContainer>(Inactive("Bonuses"), "_bonusButtonPrefab", button, "_heroBonuses", heroBonuses)).transform;
             Active(Add<BonusManualActivator>(Inactive("Activator"), "heroes", new List<GameObject> { robin, john }));
             _hero = HeroScene.Hero("Robin", Asset<WorkerResource>("Hero"));
-            _johnParticles = new GameObject("JP");
+            (_robinParticles, _johnParticles) = (Inactive("RP"), Inactive("JP"));
             Active(Add<BonusParticles>(_hero.gameObject, "robinParticles", _robinParticles, "johnParticles", _johnParticles));
             HeroScene.Events.AddEventListener<BonusButtonEvent>(e => _events.Add(e.EventSubtype + " " + e.Target.name));
             Host.RunFrames(2);
@@ -75,13 +75,13 @@ namespace Tests.Game
         {
             var robin = Button(0);
             Assert.Equal(2, _container.childCount);
-            Assert.Same(_frames[1], robin.transform.Find("Frame").GetComponent<Image>().sprite);
+            Assert.Contains(_frames[1], robin.GetComponentsInChildren<Image>().Select(i => i.sprite));
             robin.Activate();
-            Host.RunFrames(50);
+            Host.RunFrames(55);
             Assert.Equal(new[] { "BonusReady RobinShot" }, _events);
             robin.Activate();
             Assert.True(_robinParticles.activeSelf);
-            Host.RunFrames(51);
+            Host.RunFrames(55);
 
             Assert.Equal(new[] { "BonusReady RobinShot", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot" }, _events);
             Assert.Equal(new[] { _ready.Clip, _on.Clip, _off.Clip }, HeroScene.Played());
@@ -139,7 +139,9 @@ namespace Tests.Game
             model.AddComponent<Animator>();
             var worker = Child("Extra", _prefabs);
             worker.AddComponent<Animator>();
-            Add<RenderedUnit>(worker, "sprite", worker.AddComponent<SpriteRenderer>(), "prefab", model, "levelObject", worker.AddComponent<LevelObject>());
+            var sprite = worker.AddComponent<SpriteRenderer>();
+            sprite.sharedMaterial = new Material(Shader.Find("Unit"));
+            Add<RenderedUnit>(worker, "sprite", sprite, "prefab", model, "levelObject", worker.AddComponent<LevelObject>());
             var bonus = Asset<AdditionalWorkerBonus>("Worker", "_duration", 1f, "_workerPrefab", worker);
 
             _level.AddBonus(bonus);

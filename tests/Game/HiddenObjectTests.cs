@@ -1,9 +1,16 @@
+using System.Collections.Generic;
 using System.IO;
 using Belmera.Common.Audio;
 using Belmera.Common.Events;
 using Belmera.Common.Localization;
 using Belmera.Common.Profiles;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Runner;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
 using Belmera.Utils.Singleton;
 using Level;
 using Profile;
@@ -43,8 +50,40 @@ namespace Tests.Game
             return a;
         }
 
-        public static CountryHeroesLevel Level(params (string, object)[] config) =>
-            new GameObject("Level").Add<CountryHeroesLevel>(("_levelConfig", Asset<CountryHeroesLevelConfig>("Config", config)));
+        /// <summary>The level with its config, and the task manager.</summary>
+        public static CountryHeroesLevel Level(params (string, object)[] config)
+        {
+            new GameObject("Tasks").AddComponent<TaskManager>();
+            return new GameObject("Level").Add<CountryHeroesLevel>(("_levelConfig", Asset<CountryHeroesLevelConfig>("Config", config)));
+        }
+
+        /// <summary>The heroes' flag point at (10, 0) and a work spot 0.3 right of it, joined.</summary>
+        public static Waypoint Road()
+        {
+            var flag = ModelScene.Point<NavGraphPoint>("Flag", 10, 0);
+            flag.tag = "HeroesFlag";
+            var spot = ModelScene.Point<Waypoint>("Spot", 10.3f, 0);
+            ModelScene.Edge(flag, spot);
+            return spot;
+        }
+
+        /// <summary>An idle worker at the flag, inactive for more components.</summary>
+        public static GameObject Hero(string name)
+        {
+            var go = ModelScene.Inactive(name, 10, 0);
+            ModelScene.Add<LevelObject>(go, "_currentStateName", "Idle");
+            ModelScene.Add<RunnerComponent>(go, "_speed", 10f);
+            ModelScene.Add<WorkerComponent>(go, "_resource", Asset<WorkerResource>(name));
+            return go;
+        }
+
+        /// <summary>An inactive level object in its first state, worked at the spot.</summary>
+        public static LevelObject Workplace(string name, Waypoint spot, params LevelObjectState[] states)
+        {
+            var go = ModelScene.Inactive(name);
+            ModelScene.Add<WorkComponent>(go, "_workpoint", spot, "_waypoints", new List<Waypoint> { spot });
+            return ModelScene.Add<LevelObject>(go, "_states", new List<LevelObjectState>(states), "_currentStateName", states[0].Name);
+        }
 
         public static Sprite Sprite(string name)
         {

@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using Belmera.Common.Events;
+using Belmera.Game.LevelObject;
 using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Singleton;
 using Level;
 using Profile;
 using TMPro;
@@ -114,6 +118,73 @@ namespace Tests.Game
                 Assert.True(r.sharedMaterial.IsKeywordEnabled("_NORMALMAP") && r.sharedMaterial.IsKeywordEnabled("_EMISSION"));
             }
             Assert.Null(shared.GetTexture("_BaseMap"));
+        }
+    }
+}
+
+namespace Tests.Game
+{
+    public class SkinFoundTests
+    {
+        private readonly Resource _sword = J3.Asset<Resource>("Sword", ("_persistent", true), ("_sprite", new[] { J3.Sprite("s0"), J3.Sprite("s1") }));
+        private readonly Resource _hat = J3.Asset<Resource>("Hat", ("_persistent", true));
+
+        public SkinFoundTests() => J3.Services();
+
+        [Fact]
+        public void EnteringTheFoundStateGrantsUnownedSkinsOnceAndTheNoticeSlidesIn()
+        {
+            J3.Profile.SavePersistentResourceCount("Hat", 1);
+            var icon = new GameObject("SwordIcon").Add<SwordResourceIcon>(("resouce", _sword)).gameObject;
+            var notice = J3.Ui<Image>("NoticeIcon");
+            var window = J3.Ui<RectTransform>("Notice");
+            window.anchoredPosition = new Vector2(200, 0);
+            window.gameObject.Add<SkinWindow>(("msgKey", "UI_skin_win_window"), ("icon", notice), ("msgText", J3.Ui<TextMeshProUGUI>("Msg")), ("speed", 1000f), ("skinResources", new List<Resource> { _sword }));
+            var chest = new GameObject("Chest");
+            chest.SetActive(false);
+            var lo = chest.Add<LevelObject>(("_currentStateName", "Closed"));
+            chest.Add<SkinResourceFound>(("resources", new List<Resource> { _hat, _sword }), ("stateFound", "Open"));
+            chest.SetActive(true);
+            var added = new List<string>();
+            SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(e => added.Add(e.EventSubtype + " " + e.Target.Resource.name));
+            Host.RunFrames(1);
+            Assert.False(icon.activeSelf);
+
+            lo.CurrentStateName = "Open";
+            lo.CurrentStateName = "Closed";
+            lo.CurrentStateName = "Open";
+
+            Assert.Equal(new[] { "ResourceAdded Sword" }, added);
+            Assert.Equal(1, J3.Profile.GetPersistentResourceCount("Sword"));
+            Assert.True(icon.activeSelf);
+            Assert.Equal("s1", notice.sprite.name);
+            Host.RunFrames(10);
+            Assert.Equal(0, window.anchoredPosition.x, 1);
+            Host.RunFrames(70);
+            Assert.Equal(200, window.anchoredPosition.x, 1);
+        }
+
+        [Fact]
+        public void MetaObjectGrantsItsLevelsResourceOnce()
+        {
+            var meta7 = J3.Asset<Resource>("meta7");
+            var level = J3.Level(("_levelNum", "7"));
+            var spot = J3.Road();
+            J3.Hero("Robin").SetActive(true);
+            var collect = J3.Asset<Task>("Collect", ("_workTime", 0.1f), ("_state", "AddResource"));
+            var chest = J3.Workplace("Meta", spot, ModelScene.State("Hidden", collect), ModelScene.State("AddResource"));
+            chest.gameObject.Add<MetaObject>(("resourceName", "meta"), ("metaResources", new List<Resource> { J3.Asset<Resource>("meta3"), meta7 }));
+            chest.gameObject.SetActive(true);
+            Host.RunFrames(1);
+
+            SceneSingleton<TaskManager>.Instance.AddTask(chest, collect);
+            Host.RunFrames(20);
+
+            Assert.True(chest == null);
+            Assert.Equal(1, level.GetResourceCount(meta7));
+            var again = new GameObject("Again").Add<MetaObject>(("resourceName", "meta"), ("metaResources", new List<Resource> { meta7 }));
+            Host.RunFrames(1);
+            Assert.True(again == null);
         }
     }
 }

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Runner;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.NavGraph;
+using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Singleton;
+using Level;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static ModelScene;
+
+namespace Tests.Game
+{
+    public class WorkProgressTests
+    {
+        private readonly Task _repair;
+        private readonly LevelObject _bridge;
+        private readonly Image _bar;
+        private readonly Vector3 _barAt, _mouseAt;
+        private readonly GameObject _drawer;
+        private readonly NavGraphEdge _road;
+
+        public WorkProgressTests()
+        {
+            Host.Reset();
+            var hero = Asset<WorkerResource>("Hero");
+            _repair = Asset<Task>("Repair", "_costs", new List<TaskCost> { Cost(hero, 1) }, "_workTime", 2f);
+            BuildLevel();
+            var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var spot = Point<Waypoint>("Spot", 3f, 0f);
+            _road = Edge(Point<NavGraphPoint>("Base", 0f, 0f), spot);
+            var worker = Inactive("Worker");
+            Add<LevelObject>(worker);
+            Add<RunnerComponent>(worker, "_speed", 30f);
+            Active(Add<WorkerComponent>(worker, "_resource", hero));
+            var bridge = Inactive("Bridge", 3f, 1f);
+            bridge.AddComponent<BoxCollider2D>();
+            _bridge = Add<LevelObject>(bridge, "_states", new List<LevelObjectState> { State("Broken", _repair) }, "_currentStateName", "Broken");
+            Active(Add<WorkComponent>(bridge, "_workpoint", spot, "_waypoints", new List<Waypoint> { spot }));
+            var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+            (canvas.position, canvas.sizeDelta) = (new Vector3(960f, 540f), new Vector2(1920f, 1080f));
+            var drawer = _drawer = Inactive("Progress");
+            drawer.AddComponent<RectTransform>().SetParent(canvas);
+            _bar = MapLevelScene.Image();
+            Active(Add<WorkProgressDrawer>(drawer, "_bar", _bar));
+            _barAt = camera.WorldToScreenPoint(new Vector3(3f, -0.4f));
+            _mouseAt = camera.WorldToScreenPoint(_bridge.transform.position);
+            Host.RunFrames(1);
+        }
+
+        [Fact]
+        public void HoverOverAWorkingObjectShowsTheBarAtItsWorkPointWithTheProgressAndLeavingHidesIt()
+        {
+            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
+            Host.RunFrames(60);
+            Assert.False(_drawer.activeSelf);
+            Host.SetMouse(_mouseAt);
+            Host.RunFrames(1);
+            Assert.True(_drawer.activeSelf);
+            Assert.True(Vector3.Distance(_barAt, _drawer.transform.position) < 0.01f);
+            Assert.InRange(_bar.fillAmount, 0.4f, 0.8f);
+            Assert.Equal(_bridge.GetComponent<WorkComponent>().WorkProgress, _bar.fillAmount);
+
+            Host.SetMouse(Vector3.zero);
+            Host.RunFrames(1);
+            Assert.False(_drawer.activeSelf);
+        }
+
+        [Theory]
+        [InlineData(2f, true)]
+        [InlineData(0.5f, false)]
+        public void ReplacedTaskShowsTheBarForItsTargetWhenItsWorkTakesASecondOrMore(float workTime, bool shown)
+        {
+            Host.SetField(_repair, "_workTime", workTime);
+            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
+            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
+            Host.RunFrames(1);
+            Assert.Equal(shown, _drawer.activeSelf);
+        }
+
+        [Fact]
+        public void FailedTaskHidesTheBarUnderTheMouse()
+        {
+            _road.Closed = true;
+            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
+            Host.SetMouse(_mouseAt);
+            Host.RunFrames(1);
+            Assert.False(_drawer.activeSelf);
+        }
+    }
+}
