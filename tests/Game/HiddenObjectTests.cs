@@ -42,6 +42,10 @@ namespace Tests.Game
             cam.transform.position = new Vector3(0, 0, -10);
         }
 
+        /// <summary>The profile as saved on disk.</summary>
+        public static CountryHeroesPlayerProfile Saved() => System.Text.Json.JsonSerializer.Deserialize<CountryHeroesPlayerProfile>(
+            File.ReadAllText(Path.Combine(Application.persistentDataPath, "Player.json")), new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+
         public static T Asset<T>(string name, params (string, object)[] fields) where T : ScriptableObject
         {
             var a = ScriptableObject.CreateInstance<T>();
@@ -108,10 +112,12 @@ namespace Tests.Game
             Host.RunFrames(1);
         }
 
-        /// <summary>Clicks the screen centre (the world origin) and plays a frame.</summary>
+        public static void Mouse(Vector3 world) => Host.SetMouse(Camera.main.WorldToScreenPoint(world));
+
+        /// <summary>Clicks the world origin and plays a frame.</summary>
         public static void Click()
         {
-            Host.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 2f));
+            Mouse(Vector3.zero);
             Host.SetMouseButton(0, true);
             Host.RunFrames(1);
             Host.SetMouseButton(0, false);

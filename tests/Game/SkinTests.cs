@@ -18,13 +18,15 @@ namespace Tests.Game
     {
         private readonly Resource _thief = J3.Asset<Resource>("RobinThief", ("_persistent", true));
         private readonly Resource _rich = J3.Asset<Resource>("RobinRich", ("_persistent", true));
-        private readonly SpriteRenderer _unit = new GameObject("Unit").AddComponent<SpriteRenderer>();
-        private readonly TextMeshProUGUI _hint = J3.Ui<TextMeshProUGUI>("Hint");
+        private readonly SpriteRenderer _unit;
+        private readonly TextMeshProUGUI _hint;
         private readonly List<Toggle> _toggles = new List<Toggle>();
 
         public SkinWardrobeTests()
         {
             J3.Services();
+            _unit = new GameObject("Unit").AddComponent<SpriteRenderer>();
+            _hint = J3.Ui<TextMeshProUGUI>("Hint");
             J3.Profile.SavePersistentResourceCount("RobinThief", 1);
             J3.Profile.Skins = new Skins { robin = SkinType.THIEF, flag = SkinType.RICH };
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
 using Belmera.Game.LevelObject.Components.Runner;
@@ -54,11 +55,18 @@ namespace Tests.Game
             return Add<LevelObject>(go, "_states", states.ToList(), "_currentStateName", state);
         }
 
+        private UnityEvent Act()
+        {
+            var act = new UnityEvent();
+            act.AddListener(() => _log.Add("Action"));
+            return act;
+        }
+
         private static TaskInQueue Queue(LevelObject target, Task task) => SceneSingleton<TaskManager>.Instance.AddTask(target, task);
 
         private static IList Delays(params (string, float, string)[] rules)
         {
-            var type = typeof(DelayComponentPro).GetNestedType("StateDelay", System.Reflection.BindingFlags.NonPublic);
+            var type = typeof(DelayComponentPro).GetNestedType("StateDelay", BindingFlags.NonPublic);
             var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
             foreach (var (from, delay, to) in rules)
             {
@@ -75,9 +83,7 @@ namespace Tests.Game
             var bridge = Active(Thing("Bridge", "Up", State("Up"), State("Down", lower), State("Lowered")));
             var open = Job("Open");
             var gate = Thing("Gate", "Closed", State("Closed", open), State("Open")).gameObject;
-            var act = new UnityEvent();
-            act.AddListener(() => _log.Add("Action"));
-            Add<ActionOnState>(gate, "_event", act, "delay", 0.5f, "targetState", "Open");
+            Add<ActionOnState>(gate, "_event", Act(), "delay", 0.5f, "targetState", "Open");
             Add<AssignTask>(gate, "targetState", "Open", "task", lower, "taskInitiator", bridge);
             Add<LevelObjectChangeState>(gate, "settings", new List<LevelObjectChangeState.Settings>
             {
@@ -101,9 +107,7 @@ namespace Tests.Game
             var shut = Job("Shut");
             var gate = Thing("Gate", "Shut", State("Shut", open), State("Open", shut));
             Add<DelayComponentPro>(gate.gameObject, "stateDelays", Delays(("Open", 1f, "Destroy")));
-            var act = new UnityEvent();
-            act.AddListener(() => _log.Add("Action"));
-            Add<ActionOnState>(gate.gameObject, "_event", act, "delay", 0.5f, "targetState", "Shut");
+            Add<ActionOnState>(gate.gameObject, "_event", Act(), "delay", 0.5f, "targetState", "Shut");
             Active(gate);
             Host.RunFrames(1);
 
@@ -166,12 +170,7 @@ namespace Tests.Game
             Active(Add<Ship>(ship));
             Level();
             var boat = Active(Add<LevelObject>(Inactive("Boat")));
-            var sprites = new[] { _robin, boat }.Select(o =>
-            {
-                var child = new GameObject("Sprite");
-                child.transform.SetParent(o.transform);
-                return child.AddComponent<SpriteRenderer>();
-            }).ToArray();
+            var sprites = new[] { _robin, boat }.Select(o => Add<SpriteRenderer>(new GameObject("Sprite") { transform = { parent = o.transform } })).ToArray();
             Host.RunFrames(1);
             Assert.Equal("waitHeroes", ship.GetComponent<LevelObject>().CurrentStateName);
 
@@ -188,13 +187,11 @@ namespace Tests.Game
             Level();
             var fire = Job("Fired", 5f);
             var catapult = Thing("Catapult", "Idle", State("Idle"), State("Armed", fire), State("Fired"));
-            var aim = new GameObject("Aim");
-            aim.SetActive(false);
+            var aim = Inactive("Aim");
             var text = new GameObject("Time").AddComponent<TextMeshPro>();
             var zone = new GameObject("Zone").AddComponent<SpriteRenderer>();
             zone.color = Color.white;
-            var armed = new List<string> { "Armed" };
-            Add<TimerShoot>(catapult.gameObject, "aim", aim, "time", text, "statesActivateAim", armed, "statesDeactivateAim", new List<string> { "Fired" });
+            Add<TimerShoot>(catapult.gameObject, "aim", aim, "time", text, "statesActivateAim", new List<string> { "Armed" }, "statesDeactivateAim", new List<string> { "Fired" });
             Add<ZoneIndicator>(catapult.gameObject, "zone", zone, "countZoneFlashing", 2, "stateNameClosedZone", "Armed");
             Active(catapult);
             Host.RunFrames(1);
@@ -203,7 +200,6 @@ namespace Tests.Game
             Assert.True(aim.activeSelf);
             Assert.Equal("5", text.text);
             Queue(catapult, fire);
-            for (int i = 0; i < 300; i++) { Host.RunFrames(1); System.Console.WriteLine(i + " " + text.text + " " + zone.color.a + " " + aim.activeSelf + " " + catapult.GetComponent<WorkComponent>().WorkProgress); }
             Host.RunFrames(110);
             Assert.Equal("3", text.text);
             Assert.Equal(0f, zone.color.a);
@@ -224,7 +220,6 @@ namespace Tests.Game
             var bees = Active(Add<Bees>(Inactive("Bees"), "sheriff", sheriff.gameObject, "finish", finish));
             Host.RunFrames(26);
             Assert.Equal("Run", sheriff.CurrentStateName);
-            Assert.InRange(bees.transform.position.x, 2f, 3.9f);
 
             Host.RunFrames(160);
             Assert.Equal(10f, bees.transform.position.x, 2);

@@ -37,6 +37,7 @@ namespace Tests.Game
         public void SequenceMovesRotatesScalesAndEndsBackAtTheStart()
         {
             var target = new GameObject("Target").transform;
+            target.position = new Vector3(1f, 0f, 0f);
             var go = new GameObject("Sequences");
             go.SetActive(false);
             go.AddComponent<Sequences>().target = target;
@@ -47,12 +48,12 @@ namespace Tests.Game
             Near(new Vector3(0f, 135f, 0f), target.eulerAngles);
             Near(Vector3.one, target.localScale);
             Host.RunFrames(50);
-            Near(new Vector3(4f, 2f, 0f), target.position);
+            Near(new Vector3(5f, 2f, 0f), target.position);
             Near(new Vector3(1f, 0.2f, 1f), target.localScale);
             Host.RunFrames(100);
-            Near(Vector3.zero, target.position);
+            Near(new Vector3(1f, 0f, 0f), target.position);
             Host.RunFrames(400);
-            Near(Vector3.zero, target.position);
+            Near(new Vector3(1f, 0f, 0f), target.position);
             Near(Vector3.zero, target.eulerAngles);
             Near(Vector3.one, target.localScale);
         }

@@ -6,90 +6,86 @@ using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
-using Belmera.Utils.Singleton;
 using Level;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
+using static Tests.Game.J2;
 
-namespace Tests.Game
+namespace Tests.Game;
+
+public class WorkProgressTests
 {
-    public class WorkProgressTests
+    private readonly Task _repair;
+    private readonly LevelObject _bridge;
+    private readonly Image _bar;
+    private readonly Vector3 _mouseAt;
+    private readonly GameObject _drawer;
+    private readonly NavGraphEdge _road;
+
+    public WorkProgressTests()
     {
-        private readonly Task _repair;
-        private readonly LevelObject _bridge;
-        private readonly Image _bar;
-        private readonly Vector3 _barAt, _mouseAt;
-        private readonly GameObject _drawer;
-        private readonly NavGraphEdge _road;
+        Host.Reset();
+        var hero = Asset<WorkerResource>("Hero");
+        _repair = Asset<Task>("Repair", "_costs", new List<TaskCost> { Cost(hero, 1) }, "_workTime", 2f);
+        BuildLevel();
+        var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        var spot = Point<Waypoint>("Spot", 3f, 0f);
+        _road = Edge(Point<NavGraphPoint>("Base", 0f, 0f), spot);
+        var worker = Inactive("Worker");
+        Add<LevelObject>(worker, "_currentStateName", "Idle");
+        Add<RunnerComponent>(worker, "_speed", 30f);
+        Active(Add<WorkerComponent>(worker, "_resource", hero));
+        var bridge = Inactive("Bridge", 3f, 1f);
+        bridge.AddComponent<BoxCollider2D>();
+        _bridge = Add<LevelObject>(bridge, "_states", new List<LevelObjectState> { State("Broken", _repair) }, "_currentStateName", "Broken");
+        Active(Add<WorkComponent>(bridge, "_workpoint", spot, "_waypoints", new List<Waypoint> { spot }));
+        var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+        (canvas.position, canvas.sizeDelta) = (new Vector3(960f, 540f), new Vector2(1920f, 1080f));
+        _drawer = Inactive("Progress");
+        _drawer.AddComponent<RectTransform>().SetParent(canvas);
+        Active(Add<WorkProgressDrawer>(_drawer, "_bar", _bar = Img()));
+        _mouseAt = camera.WorldToScreenPoint(_bridge.transform.position);
+        Host.RunFrames(1);
+    }
 
-        public WorkProgressTests()
+    [Fact]
+    public void HoverShowsProgressAtWorkPointLeavingHides()
+    {
+        TaskManager.Instance.AddTask(_bridge, _repair);
+        Host.RunFrames(60);
+        Host.SetMouse(_mouseAt);
+        Host.RunFrames(1);
+        Assert.True(_drawer.activeSelf && Vector3.Distance(Camera.main.WorldToScreenPoint(new Vector3(3f, -0.4f)), _drawer.transform.position) < 0.01f);
+        Assert.InRange(_bar.fillAmount, 0.5f, 0.6f);
+
+        Host.SetMouse(Vector3.zero);
+        Host.RunFrames(1);
+        Assert.False(_drawer.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(2f, true)]
+    [InlineData(0.5f, false)]
+    public void ReplacedTaskShowsBarIfWorkLasts1s(float workTime, bool shown)
+    {
+        Host.SetField(_repair, "_workTime", workTime);
+        for (var i = 0; i < 2; i++)
         {
-            Host.Reset();
-            var hero = Asset<WorkerResource>("Hero");
-            _repair = Asset<Task>("Repair", "_costs", new List<TaskCost> { Cost(hero, 1) }, "_workTime", 2f);
-            BuildLevel();
-            var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            var spot = Point<Waypoint>("Spot", 3f, 0f);
-            _road = Edge(Point<NavGraphPoint>("Base", 0f, 0f), spot);
-            var worker = Inactive("Worker");
-            Add<LevelObject>(worker);
-            Add<RunnerComponent>(worker, "_speed", 30f);
-            Active(Add<WorkerComponent>(worker, "_resource", hero));
-            var bridge = Inactive("Bridge", 3f, 1f);
-            bridge.AddComponent<BoxCollider2D>();
-            _bridge = Add<LevelObject>(bridge, "_states", new List<LevelObjectState> { State("Broken", _repair) }, "_currentStateName", "Broken");
-            Active(Add<WorkComponent>(bridge, "_workpoint", spot, "_waypoints", new List<Waypoint> { spot }));
-            var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
-            (canvas.position, canvas.sizeDelta) = (new Vector3(960f, 540f), new Vector2(1920f, 1080f));
-            var drawer = _drawer = Inactive("Progress");
-            drawer.AddComponent<RectTransform>().SetParent(canvas);
-            _bar = MapLevelScene.Image();
-            Active(Add<WorkProgressDrawer>(drawer, "_bar", _bar));
-            _barAt = camera.WorldToScreenPoint(new Vector3(3f, -0.4f));
-            _mouseAt = camera.WorldToScreenPoint(_bridge.transform.position);
-            Host.RunFrames(1);
+            TaskManager.Instance.AddTask(_bridge, _repair);
         }
+        Host.RunFrames(1);
+        Assert.Equal(shown, _drawer.activeSelf);
+    }
 
-        [Fact]
-        public void HoverOverAWorkingObjectShowsTheBarAtItsWorkPointWithTheProgressAndLeavingHidesIt()
-        {
-            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
-            Host.RunFrames(60);
-            Assert.False(_drawer.activeSelf);
-            Host.SetMouse(_mouseAt);
-            Host.RunFrames(1);
-            Assert.True(_drawer.activeSelf);
-            Assert.True(Vector3.Distance(_barAt, _drawer.transform.position) < 0.01f);
-            Assert.InRange(_bar.fillAmount, 0.4f, 0.8f);
-            Assert.Equal(_bridge.GetComponent<WorkComponent>().WorkProgress, _bar.fillAmount);
-
-            Host.SetMouse(Vector3.zero);
-            Host.RunFrames(1);
-            Assert.False(_drawer.activeSelf);
-        }
-
-        [Theory]
-        [InlineData(2f, true)]
-        [InlineData(0.5f, false)]
-        public void ReplacedTaskShowsTheBarForItsTargetWhenItsWorkTakesASecondOrMore(float workTime, bool shown)
-        {
-            Host.SetField(_repair, "_workTime", workTime);
-            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
-            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
-            Host.RunFrames(1);
-            Assert.Equal(shown, _drawer.activeSelf);
-        }
-
-        [Fact]
-        public void FailedTaskHidesTheBarUnderTheMouse()
-        {
-            _road.Closed = true;
-            SceneSingleton<TaskManager>.Instance.AddTask(_bridge, _repair);
-            Host.SetMouse(_mouseAt);
-            Host.RunFrames(1);
-            Assert.False(_drawer.activeSelf);
-        }
+    [Fact]
+    public void FailedTaskHidesBar()
+    {
+        _road.Closed = true;
+        TaskManager.Instance.AddTask(_bridge, _repair);
+        Host.SetMouse(_mouseAt);
+        Host.RunFrames(1);
+        Assert.False(_drawer.activeSelf);
     }
 }

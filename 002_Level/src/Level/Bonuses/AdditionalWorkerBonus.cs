@@ -35,7 +35,7 @@ namespace Level.Bonuses
 
         /// <summary>
         /// On deactivation the worker is not removed at once. It leaves only when it is in the
-        /// "Idle" state, checked now and on each Damage event for it.
+        /// "Idle" state, checked now and on each state change of it.
         /// </summary>
         protected override void PerformDeactivation()
         {
@@ -46,7 +46,7 @@ namespace Level.Bonuses
 
         private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
         {
-            if (!(levelObjectEvent.Target != _workerInstance) && levelObjectEvent.EventSubtype == LevelObjectEventType.Damage)
+            if (!(levelObjectEvent.Target != _workerInstance) && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged)
             {
                 CheckIfCanDisappear();
             }

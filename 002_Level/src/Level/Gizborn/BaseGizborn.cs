@@ -63,6 +63,12 @@ namespace Level.Gizborn
             {
                 dangerSigh.SetActive(false);
             }
+
+            // Entering the check state picks the targets that are not busy now.
+            if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target.CurrentStateName == stateCheckTarget)
+            {
+                CalculateListTargets();
+            }
         }
 
         protected virtual void FindTarget<T>() where T : BaseGizbornTarget

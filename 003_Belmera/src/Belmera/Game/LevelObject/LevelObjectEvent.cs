@@ -11,8 +11,6 @@ namespace Belmera.Game.LevelObject
         CurrentStateCompleted,
         /// <summary>After a task on the object is done and it is in the task's state.</summary>
         Triggered,
-        /// <summary>Game code reports the object was hit.</summary>
-        Damage,
         Destroy
     }
 
