@@ -99,7 +99,7 @@ public class AchievementCounter : MonoBehaviour
         // Level numbers are compared as strings, so "01" would not match "1".
         if (prefix == "level")
         {
-            if (levelNum == "2") CompleteAchievement(Achievements.UI_achieve_lvl1);
+            if (levelNum == "1") CompleteAchievement(Achievements.UI_achieve_lvl1);
             if (levelNum == "8") CompleteAchievement(Achievements.UI_achieve_lvl8);
             if (levelNum == "38") CompleteAchievement(Achievements.UI_achieve_lvl38_generally);
         }

@@ -57,7 +57,7 @@ public class AchievementTooltip : SceneSingleton<AchievementTooltip>
             case Achievements.UI_achieve_lvl38_full:
                 // The argument 3 is passed to the profile query; the totals after the slash are
                 // fixed here.
-                current = profile.GetNoBonusLevelResults(0).Count + "/38";
+                current = profile.GetNoBonusLevelResults(3).Count + "/38";
             break;
             case Achievements.UI_achieve_lvl50_full:
                 current = profile.GetBonusLevelResults(3).Count + "/12";

@@ -129,6 +129,6 @@ public class UpgradeField : MonoBehaviour
         // the event, every panel including this one.
         ResourceMarket.Convert(moneyResource, costs[bonusLevel], upgradeResource, 1);
         UpdateView();
-
+        UpradeHandler?.Invoke();
     }
 }

@@ -95,7 +95,8 @@ public class AchievementTests : IDisposable
     {
         var unlocked = HeroScene.Sprite();
         _profile.CompleteAchievement("UI_achieve_lvl38_full");
-        ThreeStars(1, 3);
+        ThreeStars(1, 4);
+        _profile.LevelResults["level_4"].StarsCount = 2;
         var tooltip = Inactive("Tooltip");
         var text = Add<TextMeshProUGUI>(tooltip);
         Active(Add<AchievementTooltip>(tooltip, "description", text));

@@ -24,7 +24,6 @@ using static ModelScene;
 
 namespace Tests.Game;
 
-// Level scene as the game joins it: services, level, tasks, main camera.
 internal static class HeroScene
 {
     public static AudioData Sound(string name) => Asset<AudioData>(name, "_clip", AudioClip.Create(name, 1, 1, 1, false));
@@ -75,6 +74,7 @@ internal static class HeroScene
 
     public static void Click(Component target, int button)
     {
+        Host.SetPointer(target.gameObject);
         Host.SetMouse(Camera.main.WorldToScreenPoint(target.transform.position));
         Host.SetMouseButton(button, true);
         Host.RunFrames(1);

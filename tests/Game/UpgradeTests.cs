@@ -58,11 +58,7 @@ public class UpgradeTests
         Add<MetaResourceIndicator>(owned.gameObject, "resources", new List<Resource> { _robin, _john });
         Host.RunFrames(1);
         Assert.Equal(("1/5", "<sprite=\"Gold\" index=0>3", true), (robin.level.text, robin.cost.text, john.button.interactable));
-        Host.SetPointer(robin.button.gameObject);
-        Host.SetMouseButton(0, true);
-        Host.RunFrames(1);
-        Host.SetMouseButton(0, false);
-        Host.RunFrames(1);
+        HeroScene.Click(robin.button, 0);
         Assert.Equal(("2/5", "<sprite=\"Gold\" index=0>5"), (robin.level.text, robin.cost.text));
         Assert.EndsWith("> 7", gold.text);
         Assert.False(john.button.interactable);

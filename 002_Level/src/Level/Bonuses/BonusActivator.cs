@@ -52,7 +52,7 @@ namespace Level.Bonuses
                 int count = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount(bonusByResource.Resource.name);
                 if (count != 0)
                 {
-                    SceneSingleton<Belmera.Game.Level.Level>.Instance.AddBonus(bonusByResource.Bonuses[0]);
+                    SceneSingleton<Belmera.Game.Level.Level>.Instance.AddBonus(bonusByResource.Bonuses[count - 1]);
                 }
             }
         }

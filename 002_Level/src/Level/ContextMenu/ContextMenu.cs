@@ -166,7 +166,7 @@ namespace Level.ContextMenu
                 if (canStart)
                 {
                     SceneSingleton<AudioManager>.Instance.PlaySound(null, _levelObjectClick);
-                    {}
+                    SceneSingleton<TaskManager>.Instance.AddTask(levelObject, levelObject.CurrentState.Tasks[0], null);
                 }
                 else
                 {

@@ -16,7 +16,7 @@ namespace Level.ContextMenu
         {
             // Compared by reference to the task asset; a null _task matches only events whose
             // target is null.
-            return true;
+            return triggerEvent.Target == _task;
         }
     }
 }

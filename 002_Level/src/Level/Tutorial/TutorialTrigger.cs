@@ -19,7 +19,7 @@ namespace Level.Tutorial
         TriggerHandler<TutorialEvent, TutorialEventType, int> triggerHandler)
         {
             // Only the index is compared; the event subtype does not matter.
-            return true;
+            return triggerEvent.Target == _tutorialIndex;
         }
     }
 }
