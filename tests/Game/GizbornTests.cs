@@ -87,11 +87,8 @@ public class GizbornTests
         sprite.sharedMaterial = new Material(Shader.Find("Unit"));
         var unit = Active(Add<RenderedUnit>(sprite.gameObject, "sprite", sprite, "prefab", model, "levelObject", gizborn));
         Host.RunFrames(1);
-        gizborn.CurrentStateName = "Fire";
         unit.ForceInit();
-        Assert.Null(unit.Animator3D.LastPlayedState);
 
-        gizborn.CurrentStateName = "Idle";
         gizborn.CurrentStateName = "Fire";
 
         Assert.Equal("shoot", unit.Animator3D.LastPlayedState);

@@ -48,7 +48,6 @@ internal static class J3
         return Active(Add<CountryHeroesLevel>(Inactive("Level"), "_levelConfig", Asset<CountryHeroesLevelConfig>("Config", config)));
     }
 
-    /// <summary>The heroes' flag at (10, 0) and a work spot 0.3 to its right.</summary>
     public static Waypoint Road()
     {
         var flag = Point<NavGraphPoint>("Flag", 10, 0);

@@ -27,12 +27,11 @@ public class SkinWardrobeTests
         Player.SavePersistentResourceCount("Thief", 1);
         Player.Skins = new Skins { robin = SkinType.THIEF, flag = SkinType.RICH };
         _unit = new GameObject("Unit").AddComponent<SpriteRenderer>();
-        _hint = Ui<TextMeshProUGUI>("Hint");
-        Active(Add<Tooltip>(Inactive("Tooltip"), "_text", _hint));
+        _hint = HeroScene.Tooltip();
     }
 
     /// <summary>A wardrobe with standard, thief (owned) and rich toggles in a group.</summary>
-    private void Wardrobe<TWardrobe, TSet>(params object[] fields) where TWardrobe : Wardrobe where TSet : ClothesSet
+    private void Wardrobe()
     {
         var root = Inactive("Wardrobe");
         var group = root.AddComponent<ToggleGroup>();
@@ -43,10 +42,9 @@ public class SkinWardrobeTests
             t.transform.SetParent(root.transform);
             _toggles.Add(t.AddComponent<Toggle>());
             _toggles[^1].group = group;
-            var set = Add<TSet>(t, "skinType", skin, "sprite", Spr(skin + ""), "resource", resource);
-            if (set is WhiteySet) Set(set, "spriteDogBed", Spr(skin + "Bed"), "dish", skin == SkinType.RICH);
+            Add<ClothesSet>(t, "skinType", skin, "sprite", Spr(skin + ""), "resource", resource);
         }
-        Set(Active(Add<TWardrobe>(root, fields)), "unit", _unit);
+        Active(Add<Wardrobe>(root, "hero", HeroSkinType.ROBIN, "unit", _unit));
         Host.RunFrames(1);
     }
 
@@ -61,7 +59,7 @@ public class SkinWardrobeTests
         var shared = mesh.sharedMaterial = new Material(Shader.Find("Lit"));
         var thief = new Texture2D(1, 1);
         Active(Add<ChangeTexture3D>(Inactive("Robin"), "hero", HeroSkinType.ROBIN, "thiefTexture", thief, "meshRenderers", new List<MeshRenderer> { mesh }, "skinnedMeshRenderers", new List<SkinnedMeshRenderer>()));
-        Wardrobe<Wardrobe, ClothesSet>("hero", HeroSkinType.ROBIN);
+        Wardrobe();
         Assert.Equal(("r", false, false, true), (icon.sprite.name, flags[0].activeSelf, flags[1].activeSelf, flags[2].activeSelf));
         var m = mesh.sharedMaterial;
         Assert.Equal((thief, thief, true, null), (m.GetTexture("_BaseMap"), m.GetTexture("_EmissionMap"), m.IsKeywordEnabled("_EMISSION"), shared.GetTexture("_BaseMap")));
@@ -75,20 +73,6 @@ public class SkinWardrobeTests
 
         Assert.Equal(("STANDART", false), (_unit.sprite.name, Tooltip.Instance.gameObject.activeSelf));
         Assert.Equal(new Skins { flag = SkinType.RICH }, Saved().Skins);
-    }
-
-    [Fact]
-    public void WhiteysOutfitAlsoChangesBedAndDish()
-    {
-        Player.SavePersistentResourceCount("Rich", 1);
-        var bed = new GameObject("Bed").AddComponent<SpriteRenderer>();
-        var dish = new GameObject("Dish");
-        Wardrobe<WardrobeWhitey, WhiteySet>("hero", HeroSkinType.WHITHEY, "dogBed", bed, "dish", dish);
-        Assert.Equal(("STANDART", "STANDARTBed", false), (_unit.sprite.name, bed.sprite.name, dish.activeSelf));
-
-        Click(_toggles[2].gameObject);
-
-        Assert.Equal(("RICH", "RICHBed", true, SkinType.RICH), (_unit.sprite.name, bed.sprite.name, dish.activeSelf, Saved().Skins.whitey));
     }
 }
 

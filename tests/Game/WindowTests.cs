@@ -29,15 +29,11 @@ public class WindowTests
 
     private static bool Shown(Window w) => w.transform.GetChild(0).gameObject.activeSelf;
 
-    private static AudioData Sound() => Asset<AudioData>("Click", "_clip", AudioClip.Create("c", 1, 1, 1, false));
-
     private static (float, float, bool, float, bool) Settings()
     {
         var s = Saved();
         return (s.SoundVolume, s.MusicVolume, s.Fullscreen, s.GetPersistentResourceCount("tutorial"), s.SystemCursor);
     }
-
-    private static AudioSource Played => AudioManager.Instance.GetComponent<AudioSource>();
 
     private static void Escape()
     {
@@ -90,8 +86,8 @@ public class WindowTests
         volume.value = 0.4f;
         foreach (var t in toggles) t.isOn = false;
 
-        AudioManager.Instance.PlaySound(null, Sound());
-        Assert.Equal((0.3f, 0.4f, false, null), (Played.Played[0].Volume, music.volume, Screen.fullScreen, Cursor.CurrentTexture));
+        AudioManager.Instance.PlaySound(null, HeroScene.Sound("c"));
+        Assert.Equal((0.3f, 0.4f, false, null), (AudioManager.Instance.GetComponent<AudioSource>().Played[0].Volume, music.volume, Screen.fullScreen, Cursor.CurrentTexture));
         Assert.Equal((0.3f, 0.4f, false, 0f, true), Settings());
         o.Discard();
         Host.RunFrames(10);
@@ -104,10 +100,10 @@ public class WindowTests
     {
         foreach (var go in new[] { new GameObject("Button", typeof(Button)), new GameObject("Image", typeof(Image)) })
         {
-            Add<ButtonClickSound>(go, "_audioData", Sound());
+            Add<ButtonClickSound>(go, "_audioData", HeroScene.Sound("c"));
             Click(go);
         }
-        Assert.Equal(2, Played.Played.Count);
+        Assert.Equal(2, HeroScene.Played().Count);
     }
 
     [Theory]
