@@ -22,6 +22,7 @@ namespace UnityEngine
         internal static Component Attach(GameObject go, Type type)
         {
             var component = (Component)Activator.CreateInstance(type, true);
+            FillSerialized(component);
             component._gameObject = go;
             go._components.Add(component);
 
@@ -432,6 +433,38 @@ namespace UnityEngine
                         && (engine || (!field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField), true)))))
                     {
                         field.SetValue(to, CopyValue(field.GetValue(from), map, depth));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unity's rule for a new component or asset: serialized strings, arrays, lists and [Serializable] classes are
+        /// never null (an unset one is empty).
+        /// </summary>
+        internal static void FillSerialized(object target, int depth = 0)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Engine).Assembly && depth < 8; t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type type = field.FieldType;
+
+                    if (field.GetValue(target) != null || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false)
+                        || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true)) || !Serializable(type)
+                        || typeof(Object).IsAssignableFrom(type) || type.IsValueType)
+                    {
+                        continue;
+                    }
+
+                    object value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                        : type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null
+                            ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
+                    field.SetValue(target, value);
+
+                    if (!(value is string) && !(value is IList))
+                    {
+                        FillSerialized(value, depth + 1);
                     }
                 }
             }

@@ -117,6 +117,7 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject
         {
             var so = (T)Activator.CreateInstance(typeof(T), true);
+            Engine.FillSerialized(so);
             Engine.Send(so, "Awake");
             Engine.Send(so, "OnEnable");
             return so;
