@@ -141,4 +141,40 @@ public class HiddenObjectTests
         Host.RunFrames(1);
         Assert.Equal((0, "2 found"), (Count("Hob"), counter.text));
     }
+
+    [Fact]
+    public void PausedOrStoppedLevelFindsNothing()
+    {
+        Scene();
+        var level = Object.FindObjectOfType<CountryHeroesLevel>();
+        Host.RunFrames(1);
+        level.Paused = true;
+        Click();
+        (level.Paused, level.Stopped) = (false, true);
+        Click();
+        Assert.Equal((1, 0f), (Count("Hob"), Player.GetPersistentResourceCount("HOB5B")));
+    }
+
+    [Fact]
+    public void TooltipShowsTheSavedFindsLevelOrNone()
+    {
+        var texts = System.Array.ConvertAll(new[] { "T", "D", "L" }, Ui<TextMeshProUGUI>);
+        var icons = System.Array.ConvertAll(new[] { "I", "B", "H", "F" }, Ui<Image>);
+        var tip = Active(Add<HiddenObjectTooltip>(Inactive("Tip"), "frames", new[] { Spr("f0"), Spr("f1"), Spr("f2") }, "title", texts[0], "description", texts[1], "bonusLevel", texts[2],
+            "itemIcon", icons[0], "bonusIcon", icons[1], "headIcon", icons[2], "frameIcon", icons[3]));
+        var found = texts[1].text;
+        Assert.Equal((false, "A rare find that makes a hero's ability stronger."), (tip.gameObject.activeSelf, found));
+        var sprites = new[] { Spr("i"), Spr("b"), Spr("h") };
+        string Shown() => string.Join(",", System.Array.ConvertAll(icons, i => i.gameObject.activeSelf ? i.sprite?.name : "-")) + "," + string.Join(",", System.Array.ConvertAll(texts, t => t.text));
+
+        tip.Show(Vector3.one, "Hob", sprites);
+        var none = Shown();
+        Assert.Equal((true, Vector3.one, "-,-,b,-,Hob,Not found yet.,"), (tip.gameObject.activeSelf, tip.transform.position, none));
+        Player.SavePersistentResourceCount("HOB5A", 1);
+        Player.SavePersistentResourceCount("HOB7C", 1);
+        tip.Show(Vector3.one, "Coin", sprites, Player.GetPersistentResourcesCount("HOB"));
+        Assert.Equal("i,b,h,f2,Coin," + found + ",Upgrade level 2/3", Shown());
+        tip.Show(Vector3.one, "Hob", sprites);
+        Assert.Equal(none, Shown());
+    }
 }

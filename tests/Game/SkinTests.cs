@@ -31,8 +31,9 @@ public class SkinWardrobeTests
     }
 
     /// <summary>A wardrobe with standard, thief (owned) and rich toggles in a group.</summary>
-    private void Wardrobe()
+    private void Wardrobe(SpriteRenderer bed = null, GameObject dish = null)
     {
+        var w = bed != null;
         var root = Inactive("Wardrobe");
         var group = root.AddComponent<ToggleGroup>();
         Add<LocalizationKeyTooltip>(root, "key", "ROBIN");
@@ -42,9 +43,12 @@ public class SkinWardrobeTests
             t.transform.SetParent(root.transform);
             _toggles.Add(t.AddComponent<Toggle>());
             _toggles[^1].group = group;
-            Add<ClothesSet>(t, "skinType", skin, "sprite", Spr(skin + ""), "resource", resource);
+            var set = Set((ClothesSet)t.AddComponent(w ? typeof(WhiteySet) : typeof(ClothesSet)), "skinType", skin, "sprite", Spr(skin + ""), "resource", resource);
+            if (w) Set(set, "spriteDogBed", Spr("bed" + skin), "dish", skin > 0);
         }
-        Active(Add<Wardrobe>(root, "hero", HeroSkinType.ROBIN, "unit", _unit));
+        var wardrobe = Set((Wardrobe)root.AddComponent(w ? typeof(WardrobeWhitey) : typeof(Wardrobe)), "hero", w ? HeroSkinType.WHITHEY : HeroSkinType.ROBIN, "unit", _unit);
+        if (w) Set(wardrobe, "dogBed", bed, "dish", dish);
+        wardrobe.gameObject.SetActive(true);
         Host.RunFrames(1);
     }
 
@@ -73,6 +77,19 @@ public class SkinWardrobeTests
 
         Assert.Equal(("STANDART", false), (_unit.sprite.name, Tooltip.Instance.gameObject.activeSelf));
         Assert.Equal(new Skins { flag = SkinType.RICH }, Saved().Skins);
+    }
+
+    [Fact]
+    public void WhiteysOutfitAlsoSetsBedAndDish()
+    {
+        Player.Skins = new Skins { whitey = SkinType.THIEF };
+        var bed = new GameObject("Bed").AddComponent<SpriteRenderer>();
+        var dish = new GameObject("Dish");
+        Wardrobe(bed, dish);
+        Assert.Equal(("THIEF", "bedTHIEF", true), (_unit.sprite.name, bed.sprite.name, dish.activeSelf));
+        Click(_toggles[0].gameObject);
+        Assert.Equal(("STANDART", "bedSTANDART", false), (_unit.sprite.name, bed.sprite.name, dish.activeSelf));
+        Assert.Equal(new Skins(), Saved().Skins);
     }
 }
 

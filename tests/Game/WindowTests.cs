@@ -106,6 +106,17 @@ public class WindowTests
         Assert.Equal(2, HeroScene.Played().Count);
     }
 
+    [Fact]
+    public void ButtonTooltipShowsBesideTheButtonAndHides()
+    {
+        var text = Ui<TextMeshProUGUI>("Text");
+        var tip = Add<TooltipButtons>(Inactive("Tip"), "tooltipText", text);
+        tip.Show("Hint", Inactive("Button", 2, 3));
+        Assert.Equal((true, "Hint", new Vector3(3, 3)), (tip.gameObject.activeSelf, text.text, tip.transform.position));
+        tip.Hide();
+        Assert.False(tip.gameObject.activeSelf);
+    }
+
     [Theory]
     [InlineData("UI_your_score", "Your score:")]
     [InlineData("missing", "")]
