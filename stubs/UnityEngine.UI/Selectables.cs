@@ -24,12 +24,6 @@ namespace UnityEngine.UI
             set => _interactable = value;
         }
 
-        public Graphic targetGraphic
-        {
-            get => _targetGraphic;
-            set => _targetGraphic = value;
-        }
-
         public Image image
         {
             get => _targetGraphic as Image;
@@ -205,18 +199,6 @@ namespace UnityEngine.UI
         [SerializeField] private float _value;
 
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
-
-        public float minValue
-        {
-            get => _minValue;
-            set => _minValue = value;
-        }
-
-        public float maxValue
-        {
-            get => _maxValue;
-            set => _maxValue = value;
-        }
 
         /// <summary>Clamped to min..max; a change announces the new value.</summary>
         public float value

@@ -88,8 +88,6 @@ namespace UnityEngine
             return component;
         }
 
-        internal void SetTransform(Transform transform) => _transform = transform;
-
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static float time => (float)_time;
-        public static float unscaledTime => (float)_unscaledTime;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -106,7 +105,6 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
 
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> _children = new List<Transform>();
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
 
         public Vector3 position
