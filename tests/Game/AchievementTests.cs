@@ -34,6 +34,14 @@ public class AchievementTests : IDisposable
 
     public void Dispose() => AchievementCounter.AchievementCompleteHandler -= _raised.Add;
 
+    static GameObject Windows()
+    {
+        GameObject window = Inactive("AchievementWindow"), panel = new GameObject("Panel");
+        Add<Animator>(window);
+        Active(Add<AchievementWindowsController>(Inactive("Controller"), "window", Active(Add<AchievementWindow>(window, "_window", panel))));
+        return panel;
+    }
+
     void ThreeStars(int from, int to)
     {
         for (var i = from; i <= to; i++)
@@ -53,9 +61,7 @@ public class AchievementTests : IDisposable
         var text = Add<TextMeshProUGUI>(popup);
         var icon = Add<Image>(popup);
         Active(Add<AchievementPopupWindow>(popup, "icon", icon, "msgText", text, "header", text, "sprites", icons, "speed", 1000f, "delay", 0.5f));
-        GameObject window = Inactive("AchievementWindow"), panel = new GameObject("Panel");
-        Add<Animator>(window);
-        Active(Add<AchievementWindowsController>(Inactive("Controller"), "window", Active(Add<AchievementWindow>(window, "_window", panel))));
+        var panel = Windows();
         Host.RunFrames(1);
         ThreeStars(2, 38);
         _level.ModifyResourceCount(_gold, 1);
@@ -68,6 +74,23 @@ public class AchievementTests : IDisposable
         Assert.InRange(slide.anchoredPosition.x, -1f, 20f);
         Host.RunFrames(60);
         Assert.True(slide.anchoredPosition.x <= -200f);
+    }
+
+    [Theory]
+    [InlineData("heist_")]
+    [InlineData("level_looting_")]
+    public void HeistResultsCountAsHeistsNotLevels(string prefix)
+    {
+        for (var i = 1; i <= 10; i++)
+        {
+            _profile.LevelResults[prefix + i] = new LevelResult { Complete = true, StarsCount = 3 };
+        }
+        ThreeStars(2, 28);
+        Windows();
+        Host.RunFrames(1);
+        _level.ModifyResourceCount(_gold, 1);
+
+        Assert.Equal(new[] { Achievements.UI_achieve_lvl1, Achievements.UI_achieve_heist10_generally, Achievements.UI_achieve_heist10_full }, _raised);
     }
 
     [Fact]

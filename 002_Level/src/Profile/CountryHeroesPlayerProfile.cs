@@ -98,7 +98,8 @@ namespace Profile
 
         /// <summary>
         /// Completed results with at least the given stars, of the levels that are neither bonus
-        /// levels nor heists (scenes named "heist_…").
+        /// levels nor heists (scenes named "heist_…" or "level_looting_…", the names the map and the
+        /// achievement tooltip use).
         /// </summary>
         public List<LevelResult> GetNoBonusLevelResults(int minStars) => GetLevelResults(minStars, (name, r) => !r.IsBonus && !IsHeist(name));
 
@@ -112,7 +113,7 @@ namespace Profile
 
         public void CompleteAchievement(string achievement) => SavePersistentResourceCount(achievement, 1f);
 
-        private static bool IsHeist(string levelName) => levelName.StartsWith("heist");
+        private static bool IsHeist(string levelName) => levelName.StartsWith("heist") || levelName.StartsWith("level_looting");
 
         private List<LevelResult> GetLevelResults(int minStars, Func<string, LevelResult, bool> kind)
         {
