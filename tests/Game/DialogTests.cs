@@ -64,7 +64,7 @@ public class DialogTests
     {
         foreach (var level in completed)
         {
-            Player.GetLevelResult(level).Complete = true;
+            HeroScene.Profile.GetLevelResult(level).Complete = true;
         }
         SceneManager.LoadScene("Map");
         Host.RunFrames(70);
@@ -86,7 +86,7 @@ public class DialogTests
 
         _ui.ShowLastDialog();
         _ui.ShowLastDialog();
-        Assert.Equal((false, true, 1f), (_window.activeSelf, _canvas.activeSelf, Player.GetPersistentResourceCount("dialog 3")));
+        Assert.Equal((false, true, 1f), (_window.activeSelf, _canvas.activeSelf, HeroScene.Profile.GetPersistentResourceCount("dialog 3")));
         Assert.Equal(new[] { 0 }, _hidden);
         Load();
         Assert.False(_window.activeSelf);
@@ -105,7 +105,7 @@ public class DialogTests
             _ui.CloseDialogWithView();
         }
         Host.RunFrames(3);
-        Assert.Equal(("level_2", 0f), (SceneManager.GetActiveScene().name, Player.GetPersistentResourceCount("dialog 2")));
+        Assert.Equal(("level_2", 0f), (SceneManager.GetActiveScene().name, HeroScene.Profile.GetPersistentResourceCount("dialog 2")));
     }
 
     [Fact]
@@ -120,6 +120,6 @@ public class DialogTests
         Assert.True(_window.activeSelf);
         _ui.CloseDialogWithView();
         Host.RunFrames(3);
-        Assert.Equal(("Map", 0f), (SceneManager.GetActiveScene().name, Player.GetPersistentResourceCount("dialog 2")));
+        Assert.Equal(("Map", 0f), (SceneManager.GetActiveScene().name, HeroScene.Profile.GetPersistentResourceCount("dialog 2")));
     }
 }

@@ -27,8 +27,6 @@ namespace Tests.Game;
 internal static class J3
 {
     private static string SavePath => Path.Combine(Application.persistentDataPath, "Player.json");
-    public static CountryHeroesPlayerProfile Player => ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
-
     public static CountryHeroesPlayerProfile Saved() => JsonSerializer.Deserialize<CountryHeroesPlayerProfile>(File.ReadAllText(SavePath), new JsonSerializerOptions { IncludeFields = true });
 
     /// <summary>Engine reset, services and a main camera; the saved profile is forgotten unless kept.</summary>
@@ -124,12 +122,12 @@ public class HiddenObjectTests
         var window = Ui<RectTransform>("Window");
         window.anchoredPosition = new Vector2(-200, 0);
         Add<HiddenObjectWindow>(window.gameObject, "msgKey", "UI_hob_found", "icon", icon, "msgText", Ui<TextMeshProUGUI>("Msg"), "countText", count, "speed", 1000f);
-        Player.SavePersistentResourceCount("HOB5A", 1);
+        HeroScene.Profile.SavePersistentResourceCount("HOB5A", 1);
         Host.RunFrames(1);
 
         Click();
 
-        Assert.Equal((0, 1, 1f), (Count("Hob"), Count("Particles(Clone)"), Player.GetPersistentResourceCount("HOB5B")));
+        Assert.Equal((0, 1, 1f), (Count("Hob"), Count("Particles(Clone)"), HeroScene.Profile.GetPersistentResourceCount("HOB5B")));
         Assert.Equal(("2/3", "hob"), (count.text, icon.sprite.name));
         Host.RunFrames(10);
         Assert.Equal(0, window.anchoredPosition.x, 1);
@@ -152,7 +150,7 @@ public class HiddenObjectTests
         Click();
         (level.Paused, level.Stopped) = (false, true);
         Click();
-        Assert.Equal((1, 0f), (Count("Hob"), Player.GetPersistentResourceCount("HOB5B")));
+        Assert.Equal((1, 0f), (Count("Hob"), HeroScene.Profile.GetPersistentResourceCount("HOB5B")));
     }
 
     [Fact]
@@ -170,9 +168,9 @@ public class HiddenObjectTests
         tip.Show(Vector3.one, "Hob", sprites);
         var none = Shown();
         Assert.Equal((true, Vector3.one, "-,-,b,-,Hob,Not found yet.,"), (tip.gameObject.activeSelf, tip.transform.position, none));
-        Player.SavePersistentResourceCount("HOB5A", 1);
-        Player.SavePersistentResourceCount("HOB7C", 1);
-        tip.Show(Vector3.one, "Coin", sprites, Player.GetPersistentResourcesCount("HOB"));
+        HeroScene.Profile.SavePersistentResourceCount("HOB5A", 1);
+        HeroScene.Profile.SavePersistentResourceCount("HOB7C", 1);
+        tip.Show(Vector3.one, "Coin", sprites, HeroScene.Profile.GetPersistentResourcesCount("HOB"));
         Assert.Equal("i,b,h,f2,Coin," + found + ",Upgrade level 2/3", Shown());
         tip.Show(Vector3.one, "Hob", sprites);
         Assert.Equal(none, Shown());

@@ -62,14 +62,14 @@ public class MapTests
         Host.RunFrames(1);
     }
 
-    private static LevelResult Result(int level) => Player.GetLevelResult("level_" + level);
+    private static LevelResult Result(int level) => HeroScene.Profile.GetLevelResult("level_" + level);
 
     [Fact]
     public void ButtonUnlocksAfterItsLevelAndShowsItsStars()
     {
         Assert.Equal(new[] { true, false }, _buttons.Select(b => b.interactable));
         (Result(1).Complete, Result(1).StarsCount) = (true, 2);
-        Player.SavePersistentResourceCount("HOB2ABC", 3);
+        HeroScene.Profile.SavePersistentResourceCount("HOB2ABC", 3);
         Load();
         Assert.Equal(new[] { true, true, false }, _buttons.Select(b => b.interactable).Append(_icon.activeSelf));
         Assert.Same(_stars[2], _buttons[0].image.sprite);
@@ -79,7 +79,7 @@ public class MapTests
     public void TooltipShowsLevelScoresAndFindsAndHidesLate()
     {
         (Result(1).Gold, Result(2).Score) = (300, 120);
-        Player.SavePersistentResourceCount("HOB2A", 2);
+        HeroScene.Profile.SavePersistentResourceCount("HOB2A", 2);
         Load();
         Assert.True(_icon.activeSelf);
 

@@ -24,8 +24,8 @@ public class SkinWardrobeTests
     public SkinWardrobeTests()
     {
         Services();
-        Player.SavePersistentResourceCount("Thief", 1);
-        Player.Skins = new Skins { robin = SkinType.THIEF, flag = SkinType.RICH };
+        HeroScene.Profile.SavePersistentResourceCount("Thief", 1);
+        HeroScene.Profile.Skins = new Skins { robin = SkinType.THIEF, flag = SkinType.RICH };
         _unit = new GameObject("Unit").AddComponent<SpriteRenderer>();
         _hint = HeroScene.Tooltip();
     }
@@ -82,7 +82,7 @@ public class SkinWardrobeTests
     [Fact]
     public void WhiteysOutfitAlsoSetsBedAndDish()
     {
-        Player.Skins = new Skins { whitey = SkinType.THIEF };
+        HeroScene.Profile.Skins = new Skins { whitey = SkinType.THIEF };
         var bed = new GameObject("Bed").AddComponent<SpriteRenderer>();
         var dish = new GameObject("Dish");
         Wardrobe(bed, dish);
@@ -102,7 +102,7 @@ public class SkinFoundTests
     {
         var sword = Asset<Resource>("Sword", "_persistent", true, "_sprite", new[] { Spr("s0"), Spr("s1") });
         var hat = Asset<Resource>("Hat", "_persistent", true);
-        Player.SavePersistentResourceCount("Hat", 1);
+        HeroScene.Profile.SavePersistentResourceCount("Hat", 1);
         var icon = Active(Add<SwordResourceIcon>(Inactive("SwordIcon"), "resouce", sword)).gameObject;
         var notice = Ui<Image>("NoticeIcon");
         var window = Ui<RectTransform>("Notice");

@@ -92,7 +92,7 @@ public class TutorialTests
     [Fact]
     public void TutorialsOffShowNothing()
     {
-        Player.SavePersistentResourceCount("tutorial", 0);
+        HeroScene.Profile.SavePersistentResourceCount("tutorial", 0);
         Build(Step(Position.Right));
         Assert.Equal((false, false, 0), (_window.activeSelf, _arrows[0].gameObject.activeSelf, _events.Count));
     }

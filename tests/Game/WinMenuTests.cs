@@ -21,8 +21,6 @@ namespace Tests.Game;
 // A fresh engine, a new profile and the services that outlive scenes.
 internal static class J2
 {
-    public static CountryHeroesPlayerProfile Player => ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
-
     public static void Services()
     {
         Host.Reset();
@@ -77,7 +75,7 @@ public class WinMenuTests
             "_iconImage", Img(), "_iconGoldImage", Img(), "_hobText", _t[5], "_goldText", _t[6], "_skinText", _t[7]));
     }
 
-    private static LevelResult Result => Player.GetLevelResult("level_2");
+    private static LevelResult Result => HeroScene.Profile.GetLevelResult("level_2");
 
     [Fact]
     public void WonAfter150sShowsTwoStarsSavesAndGoesToTheMap()
@@ -103,7 +101,7 @@ public class WinMenuTests
     [InlineData(350f, GameMode.Free, 3, 600)]
     public void StarsAndScoreFollowTimeBandsBestStarsKept(float time, GameMode mode, int stars, int score)
     {
-        (Player.GameMode, Result.StarsCount) = (mode, 2);
+        (HeroScene.Profile.GameMode, Result.StarsCount) = (mode, 2);
         Host.RunFrames(1, time);
 
         Assert.Equal(stars, LevelResultCalculator.CalculateStarsCount());
@@ -117,8 +115,8 @@ public class WinMenuTests
     {
         Host.SetField(_config, "_levelType", LevelTypes.looting);
         Active(Add<SkinResourceFound>(Inactive("Chest"), "resources", new List<Resource> { Asset<Resource>("Thief"), Asset<Resource>("Rich") }));
-        Player.SavePersistentResourceCount("Thief", 1);
-        Player.SavePersistentResourceCount("Persistent_Gold", 5);
+        HeroScene.Profile.SavePersistentResourceCount("Thief", 1);
+        HeroScene.Profile.SavePersistentResourceCount("Persistent_Gold", 5);
         Result.Gold = 300;
         Host.RunFrames(1);
 
@@ -126,7 +124,7 @@ public class WinMenuTests
         {
             CountryHeroesLevel.Instance.ModifyResourceCount(_gold, gold);
             LevelResultCalculator.CalculateStarsCount();
-            Assert.Equal((banked, gold), (Player.GetPersistentResourceCount("Persistent_Gold"), Result.Gold));
+            Assert.Equal((banked, gold), (HeroScene.Profile.GetPersistentResourceCount("Persistent_Gold"), Result.Gold));
         }
         _win.Show();
         Assert.Equal(("Gold found: 2000/2000", "Outfits found: 1/2", false), (_t[6].text, _t[7].text, _t[5].gameObject.activeSelf));

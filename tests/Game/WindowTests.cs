@@ -164,7 +164,7 @@ public class WindowCursorTests
     [Fact]
     public void SystemCursorIsLeftAlone()
     {
-        Player.SystemCursor = true;
+        HeroScene.Profile.SystemCursor = true;
         CursorManager.Instance.UpdateSystemCursor();
         Mouse(Vector3.zero);
         Host.SetPointer(_button);
