@@ -120,10 +120,11 @@ public static class Program
 
         // The story window: portraits, a column of lines (copies of a line prefab) and the step buttons.
         var window = _dialogWindow = Go("DialogWindow");
-        var line = Go("DialogLine", ui: true);
+        var prefabs = Go("Prefabs");
+        var line = Go("DialogLine", prefabs, ui: true);
         Add<DialogText>(line, "left", Img(line, "Left").gameObject, "right", Img(line, "Right").gameObject, "leftTextName", Text(line, "LeftName"),
             "leftTextDialog", Text(line, "LeftText"), "rightTextName", Text(line, "RightName"), "rightTextDialog", Text(line, "RightText"));
-        var back = Go("Back");
+        var back = Go("Back", prefabs);
         Add<SpriteRenderer>(Go("Sky", back));
         DialogMap Say(Hero hero, HeroPos pos, string key) => Set(new DialogMap(), "_hero", hero, "_heroPos", pos, "_text", key, "_emotionImage", Art("glad"));
         var afterLevel1 = Asset<DialogConfig>("AfterLevel1", "activate", Activate.AFTER_LEVEL, "levelNum", "1", "dialogSet", Set(new DialogsSet(),
@@ -236,7 +237,7 @@ public static class Program
             string.Join(", ", _winTexts.Select(t => $"'{t.text}'")) + $"; saved: complete {result.Complete}, stars {result.StarsCount}, score {result.Score}");
         Click(_toMap);
         Host.RunFrames(3);
-        string Lines() => string.Join(" / ", _dialogWindow.GetComponentsInChildren<DialogText>(true)
+        string Lines() => string.Join(" / ", _dialogWindow.GetComponentsInChildren<DialogText>()
             .Select(t => $"{t.LeftTextName.text}{t.RightTextName.text}: {t.LeftTextDialog.text}{t.RightTextDialog.text}").Where(l => l != ": "));
         Console.WriteLine($"[{SceneManager.GetActiveScene().name}] the after-level dialog opens over the map: {Lines()}");
         Click(_lastButton);

@@ -7,9 +7,9 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>
-    /// What the player (the real engine, the scene files, the user) would do. A prefab is an inactive root
-    /// GameObject: FindObjectOfType never sees it, as in Unity; it is a scene object, so build it in the scene
-    /// builder (or keep it with DontDestroyOnLoad).
+    /// What the player (the real engine, the scene files, the user) would do. A prefab is an active GameObject
+    /// under an inactive holder: FindObjectOfType never sees it and its copies are active, as in Unity; it is a
+    /// scene object, so build it in the scene builder (or keep it with DontDestroyOnLoad).
     /// </summary>
     public static class Host
     {
@@ -99,5 +99,8 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool down) => Input.Set(KeyCode.Mouse0 + button, down);
 
         public static void SetPointer(GameObject uiObject) => Pointer = uiObject;
+
+        /// <summary>Wires a persistent call, as a scene file does: Invoke calls target's public method; Instantiate copies it.</summary>
+        public static void AddPersistentCall(Events.UnityEventBase unityEvent, Object target, string methodName) => unityEvent.AddPersistentCall(target, methodName);
     }
 }

@@ -99,8 +99,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Components (or GameObjects) on GameObjects active in the hierarchy, in creation order. An inactive root
-        /// (the stand-in's prefab) and its children are never found, as in Unity.
+        /// Components (or GameObjects) on GameObjects active in the hierarchy, in creation order. An inactive holder
+        /// and the stand-in's prefabs below it are never found, as in Unity.
         /// </summary>
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects<T>().ToArray();
 

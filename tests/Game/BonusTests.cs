@@ -39,8 +39,9 @@ public class BonusTests
         var button = HeroScene.Child(Inactive("Prefabs"));
         var image = Add<Image>(HeroScene.Child(button));
         Add<Button>(image.gameObject, "_targetGraphic", image);
-        Add<BonusButton>(button, "_backgroundImage", Add<Image>(HeroScene.Child(button)), "frame", Add<Image>(HeroScene.Child(button)),
+        var bonusButton = Add<BonusButton>(button, "_backgroundImage", Add<Image>(HeroScene.Child(button)), "frame", Add<Image>(HeroScene.Child(button)),
             "_readySound", _ready, "_activateSound", _on, "_deactivateSound", _off);
+        Host.AddPersistentCall(image.GetComponent<Button>().onClick, bonusButton, "Activate");
         GameObject robin = new GameObject("Robin"), john = new GameObject("John");
         var heroBonuses = new[]
         {
@@ -64,16 +65,26 @@ public class BonusTests
 
     void Send(WorkerComponentEventType type) => EventManager.Instance.DispatchEvent(new WorkerComponentEvent(type, _hero));
 
+    static void Click(BonusButton button)
+    {
+        Host.SetPointer(button.GetComponentInChildren<Button>().gameObject);
+        Host.SetMouseButton(0, true);
+        Host.RunFrames(1);
+        Host.SetMouseButton(0, false);
+        Host.RunFrames(1);
+        Host.SetPointer(null);
+    }
+
     [Fact]
     public void ButtonCoolsDownRunsBonusesShowsTooltip()
     {
         var robin = _container.GetComponentsInChildren<BonusButton>()[0];
         Assert.Equal(2, _container.childCount);
         Assert.Contains(_frames[1], robin.GetComponentsInChildren<Image>().Select(i => i.sprite));
-        robin.Activate();
-        Host.RunFrames(55);
+        Click(robin);
+        Host.RunFrames(53);
         Assert.Equal(new[] { "BonusReady RobinShot" }, _events);
-        robin.Activate();
+        Click(robin);
         Assert.True(_robinParticles.activeSelf);
         Host.RunFrames(55);
         Assert.Equal(new[] { "BonusReady RobinShot", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot" }, _events);

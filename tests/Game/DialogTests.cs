@@ -38,8 +38,10 @@ public class DialogTests
     private void Build()
     {
         (_window, _canvas, _lines, _heroes) = (Inactive("Window"), new GameObject("Canvas"), new GameObject("Lines").AddComponent<RectTransform>(), Many(4, Img));
-        var line = Inactive("Line");
+        var prefabs = Inactive("Prefabs");
+        var line = HeroScene.Child(prefabs, "Line");
         line.AddComponent<RectTransform>();
+        HeroScene.Child(prefabs, "Back").AddComponent<SpriteRenderer>();
         var (images, texts) = (Many(2, Img), Many(4, Txt));
         foreach (Component c in images.Concat<Component>(texts))
         {
@@ -51,7 +53,7 @@ public class DialogTests
         var map = Add<Map.Map>(Inactive("Map"), "_levelButtons", new List<LevelButton> { level2 });
         _buttons = Many(2, () => new GameObject("Button").AddComponent<Button>()).Append(level2.GetComponent<Button>()).ToArray();
         _ui = Active(Add<DialogsMapUI>(Inactive("Dialogs"), "dialogConfigs", new List<DialogConfig> { _after, _before }, "_dialogImages", _heroes.ToList(),
-            "uiCanvas", _canvas, "map", map, "back1", Inactive("Back"), "prevButton", _buttons[0], "nextButton", _buttons[1],
+            "uiCanvas", _canvas, "map", map, "back1", prefabs.transform.GetChild(1).gameObject, "prevButton", _buttons[0], "nextButton", _buttons[1],
             "_window", _window, "textPrefab", line, "parentText", _lines));
         Active(Set(map, "_dialogs", _ui));
     }
@@ -76,6 +78,7 @@ public class DialogTests
         Load("level_3");
         Assert.Equal((true, false, Color.white, (0.6f, 0.5f)), (_window.activeSelf, _canvas.activeSelf, _heroes[0].color, Scales));
         Assert.Equal(("Robin", "There is no way there!", 1f), (Line(0).LeftTextName.text, Line(0).LeftTextDialog.text, Line(0).LeftTextDialog.color.a));
+        Assert.Equal((true, "UIParticles"), (Line(0).gameObject.activeInHierarchy, Object.FindObjectOfType<SpriteRenderer>().sortingLayerName));
 
         _ui.ShowNextDialog();
         Host.RunFrames(70);

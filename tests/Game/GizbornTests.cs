@@ -57,7 +57,7 @@ public class GizbornTests
     [Fact]
     public void ArrowRisesAndFalls()
     {
-        var prefab = Inactive("Arrow");
+        var prefab = HeroScene.Child(Inactive("Prefabs"), "Arrow");
         var shooter = Active(Add<ArrowPositionShotToGizborn>(Inactive("Arrows"), "arrow", Add<ArrowGizborn>(prefab, "timeLive", 0.5f)));
         var arrow = shooter.transform.GetChild(0);
         Assert.False(arrow.gameObject.activeSelf);

@@ -108,7 +108,7 @@ public class HiddenObjectTests
         Lvl("_numForHobs", "5");
         var go = Inactive("Hob");
         go.AddComponent<BoxCollider2D>();
-        Active(Add<HiddenObject>(go, "objectResource", _hob, "particles", new GameObject("Particles"), "num", HobNum.B));
+        Active(Add<HiddenObject>(go, "objectResource", _hob, "particles", HeroScene.Child(Inactive("Prefabs"), "Particles"), "num", HobNum.B));
     }
 
     private static int Count(string name) => System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == name).Length;
