@@ -47,6 +47,21 @@ namespace Tests.Helpers
             Assert.Equal(new[] { "Other:True", "Other:False" }, _log);
         }
 
+        [Fact]
+        public void AColliderSwitchedOffInsideTheTriggerSendsNoExit()
+        {
+            var sensor = Delegate<TriggerDelegate>(true, ("mode", DelegateFireMode.OnEnterAndExit));
+            sensor.OnTriggered.AddListener((other, entered) => _log.Add(entered.ToString()));
+            _other.transform.position = Vector3.zero;
+            Host.RunFrames(1);
+            _other.SetActive(false);
+            Host.RunFrames(1);
+            _other.SetActive(true);
+            Host.RunFrames(1);
+
+            Assert.Equal(new[] { "True", "True" }, _log);
+        }
+
         [Theory]
         [InlineData(DelegateFireMode.OnEnterAndExit, "True,False")]
         [InlineData(DelegateFireMode.OnEnter, "True")]
