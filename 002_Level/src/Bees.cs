@@ -29,10 +29,10 @@ public class Bees : MonoBehaviour
         sheriff.GetComponent<LevelObject>().CurrentStateName = runState;
         if (sequence.IsPlaying())
         {
-            // The first flight is killed if still playing; the finish leg is then appended to that
-            // same sequence, which takes three times as long.
+            // The first flight is killed if still playing; the finish leg, which takes three times
+            // as long, then flies on a new sequence.
             sequence.Kill();
         }
-        sequence.Append(this.transform.DOMove(finish.transform.position, 3 * duration));
+        sequence = DOTween.Sequence().Append(this.transform.DOMove(finish.transform.position, 3 * duration));
     }
 }

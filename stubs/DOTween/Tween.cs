@@ -100,13 +100,6 @@ namespace DG.Tweening
             Render(loopType == LoopType.Yoyo && loop % 2 == 1 ? duration - local : local);
             complete |= time >= FullDuration;
         }
-
-        internal void Rewind()
-        {
-            begun = started = complete = killed = false;
-            elapsed = 0;
-            _lastTime = -1f;
-        }
     }
 
     public abstract class Tweener : Tween
@@ -124,42 +117,34 @@ namespace DG.Tweening
             DOTweenComponent.Add(this);
         }
 
-        public Sequence Append(Tween t) => Revive().Insert(duration, t);
+        public Sequence Append(Tween t) => Locked() ? this : Insert(duration, t);
 
-        public Sequence Join(Tween t) => Revive().Insert(_lastAt, t);
+        public Sequence Join(Tween t) => Locked() ? this : Insert(_lastAt, t);
 
         public Sequence Insert(float atPosition, Tween t)
         {
+            if (Locked())
+            {
+                return this;
+            }
             DOTweenComponent.Remove(t);
             t.owner = this;
-            return Revive().Add(t, atPosition, null);
+            return Add(t, atPosition, null);
         }
 
-        public Sequence AppendCallback(TweenCallback callback) => Revive().Add(null, duration, callback);
+        public Sequence AppendCallback(TweenCallback callback) => Locked() ? this : Add(null, duration, callback);
 
         /// <summary>
-        /// Adding to a killed sequence starts it over with only the new part; adding to a finished one plays
-        /// the new part from where it ended.
+        /// As DOTween: once a sequence has started (or was killed) nothing can be added to it; a warning is logged and
+        /// a tween that was not added plays on its own.
         /// </summary>
-        private Sequence Revive()
+        private bool Locked()
         {
-            if (killed)
+            if (started || begun || killed)
             {
-                _items.Clear();
-                duration = _lastAt = 0;
-                _previousLocal = -1f;
-                Rewind();
+                UnityEngine.Debug.LogWarning("The Sequence has started or was killed and is now locked: nothing can be added to it");
             }
-            else if (complete)
-            {
-                elapsed = duration;
-                complete = false;
-            }
-            if (owner == null)
-            {
-                DOTweenComponent.Add(this);
-            }
-            return this;
+            return started || begun || killed;
         }
 
         private Sequence Add(Tween t, float at, TweenCallback callback)

@@ -79,6 +79,8 @@ namespace UnityEngine
 
         public static void Log(object message, Object context) => Write(message, LogType.Log);
 
+        public static void LogWarning(object message) => Write(message, LogType.Warning);
+
         public static void LogError(object message) => Write(message, LogType.Error);
 
         public static void LogException(Exception exception) => Write(exception, LogType.Exception);

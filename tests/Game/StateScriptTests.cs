@@ -13,6 +13,7 @@ using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using Belmera.Utils.Singleton;
 using Belmera.Utils.Tags;
+using Tests.Support;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -217,12 +218,14 @@ namespace Tests.Game
         {
             var sheriff = Active(Add<LevelObject>(Inactive("Sheriff", 4f), "_currentStateName", "Idle"));
             var finish = Inactive("Finish", 10f);
+            using var log = new LoggedErrors();
             var bees = Active(Add<Bees>(Inactive("Bees"), "sheriff", sheriff.gameObject, "finish", finish));
             Host.RunFrames(26);
             Assert.Equal("Run", sheriff.CurrentStateName);
 
             Host.RunFrames(160);
             Assert.Equal(10f, bees.transform.position.x, 2);
+            Assert.Empty(log.Messages);
         }
     }
 }

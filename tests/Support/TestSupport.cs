@@ -31,7 +31,7 @@ namespace Tests.Support
         }
     }
 
-    /// <summary>Collects the errors and exceptions logged while it lives.</summary>
+    /// <summary>Collects the warnings, errors and exceptions logged while it lives.</summary>
     public sealed class LoggedErrors : IDisposable
     {
         public LoggedErrors() => Application.logMessageReceived += OnLog;
@@ -42,7 +42,7 @@ namespace Tests.Support
 
         private void OnLog(string condition, string stackTrace, LogType type)
         {
-            if (type == LogType.Error || type == LogType.Exception)
+            if (type != LogType.Log)
             {
                 Messages.Add(condition);
             }

@@ -397,11 +397,11 @@ namespace Level.Dialogs
 
         private void SequenceAppend(GameObject gameObject, TextMeshProUGUI textName, TextMeshProUGUI textDialog, float value)
         {
-            // A sequence still running is killed, and the fades are then appended to that killed
-            // sequence.
+            // A sequence still running is killed, and the fades are then appended to a new sequence.
             if (sequenceText.IsPlaying())
             {
                 sequenceText.Kill();
+                sequenceText = DOTween.Sequence();
             }
             sequenceText.Append(gameObject.GetComponent<Image>().DOFade(value, 0.2f));
             sequenceText.Append(textName.DOFade(value, 0.2f));
@@ -482,11 +482,13 @@ namespace Level.Dialogs
             if (sequenceColorHero.IsPlaying())
             {
                 sequenceColorHero.Kill();
+                sequenceColorHero = DOTween.Sequence();
             }
             sequenceColorHero.Append(image.DOColor(color, 0.5f));
             if (sequenceScaleHero.IsPlaying())
             {
                 sequenceScaleHero.Kill();
+                sequenceScaleHero = DOTween.Sequence();
             }
             sequenceScaleHero.Append(transform.DOScale(vector, 0.5f));
         }
