@@ -170,7 +170,11 @@ public static class Program
         Add<MetaObject>(_chest, "resourceName", "meta", "metaResources", new List<Resource> { _meta });
         On(_hero, _chest);
 
-        // The level UI: tutorial, achievement popup, win window, and the context menu on right clicks.
+        // The level UI: tooltip, blocked-path marker, tutorial, achievement popup, win window, and the context menu on right clicks.
+        var tip = Go("Tooltip", ui);
+        Add<Tooltip>(tip, "_text", Add<TextMeshProUGUI>(tip));
+        var blocked = Go("BlockedPath");
+        Add<Level.ContextMenu.BlockedPathDrawer>(blocked, "_marker", Add<SpriteRenderer>(Go("Marker", blocked)).gameObject);
         var tutorial = Go("Tutorial", ui);
         Add<TutorialUI>(tutorial, "_window", Go("TutorialWindow", tutorial, ui: true).transform, "_arrows", new RectTransform[0],
             "_arrowGoodDeeds1", Go("Arrow1", tutorial), "_arrowGoodDeeds2", Go("Arrow2", tutorial), "_arrowAbil1", Go("Arrow3", tutorial));
@@ -189,7 +193,7 @@ public static class Program
             "_skinText", Text(panel, "Skins"));
         _toMap = Btn(panel, "ToMap", winMenu.GoToTheMap).gameObject;
         Add<Level.ContextMenu.ContextMenu>(Go("ContextMenu", ui), "_baseTag", "Base");
-        On(ui);
+        On(ui, blocked);
     }
 
     public static void Main()
