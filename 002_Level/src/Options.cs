@@ -63,12 +63,10 @@ public class Options : Window
     }
 
     public void OnFullscreenChange() {
-        // The profile is re-set before the Fullscreen change, so this particular change is not
-        // saved by this call.
-        SceneSingleton<ProfileManager>.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(
-            SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().PlayerName);
         var isChanged = !(SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().Fullscreen == _fullscreenToggle.isOn);
         SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().Fullscreen = _fullscreenToggle.isOn;
+        SceneSingleton<ProfileManager>.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(
+            SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().PlayerName);
        
         // The screen is resized only when the value actually changed, which avoids a refresh when
         // the toggle is set in Show.

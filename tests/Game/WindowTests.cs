@@ -73,13 +73,13 @@ public class WindowTests
         var music = new GameObject("Music").AddComponent<AudioSource>();
         Set(AudioManager.Instance, "_musicSource", music);
         Slider sound = Ui<Slider>("Sound"), volume = Ui<Slider>("Music");
-        var toggles = new[] { Ui<Toggle>("Fullscreen"), Ui<Toggle>("Tutorial"), Ui<Toggle>("Cursor") };
-        var o = Win<Options>("_soundSlider", sound, "_musicSlider", volume, "_fullscreenToggle", toggles[0], "_tutorialToggle", toggles[1], "_cursorToggle", toggles[2]);
+        var toggles = new[] { Ui<Toggle>("Tutorial"), Ui<Toggle>("Cursor"), Ui<Toggle>("Fullscreen") };
+        var o = Win<Options>("_soundSlider", sound, "_musicSlider", volume, "_tutorialToggle", toggles[0], "_cursorToggle", toggles[1], "_fullscreenToggle", toggles[2]);
         sound.onValueChanged.AddListener(o.OnSoundChange);
         volume.onValueChanged.AddListener(o.OnMusicChange);
-        toggles[0].onValueChanged.AddListener(_ => o.OnFullscreenChange());
-        toggles[1].onValueChanged.AddListener(_ => o.OnTutorialChange());
-        toggles[2].onValueChanged.AddListener(_ => o.OnCursorChange());
+        toggles[0].onValueChanged.AddListener(_ => o.OnTutorialChange());
+        toggles[1].onValueChanged.AddListener(_ => o.OnCursorChange());
+        toggles[2].onValueChanged.AddListener(_ => o.OnFullscreenChange());
         o.Show();
 
         sound.value = 0.3f;
