@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Belmera.Common.Audio;
+using Belmera.Common.Profiles;
 using Belmera.Game.LevelObject;
 using Belmera.Game.TaskManagement;
 using GameCursor;
+using Profile;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -93,6 +95,19 @@ public class WindowTests
         Host.RunFrames(10);
         Assert.Equal((1f, true, normal, false), (music.volume, Screen.fullScreen, Cursor.CurrentTexture, Shown(o)));
         Assert.Equal((1f, 1f, true, 1f, false), Settings());
+    }
+
+    [Fact]
+    public void SavedVolumesAndScreenModeApplyAtStart()
+    {
+        (HeroScene.Profile.SoundVolume, HeroScene.Profile.MusicVolume, HeroScene.Profile.Fullscreen) = (0.3f, 0.4f, false);
+        ProfileManager.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(HeroScene.Profile.PlayerName);
+        Services(true);
+        var music = new GameObject("Music").AddComponent<AudioSource>();
+        Set(AudioManager.Instance, "_musicSource", music);
+        new GameObject("Screen", typeof(ScreensizeManager));
+        AudioManager.Instance.PlaySound(null, HeroScene.Sound("c"));
+        Assert.Equal((0.3f, 0.4f, false), (AudioManager.Instance.GetComponent<AudioSource>().Played[0].Volume, music.volume, Screen.fullScreen));
     }
 
     [Fact]
