@@ -123,6 +123,7 @@ public class HiddenObjectTests
         window.anchoredPosition = new Vector2(-200, 0);
         Add<HiddenObjectWindow>(window.gameObject, "msgKey", "UI_hob_found", "icon", icon, "msgText", Ui<TextMeshProUGUI>("Msg"), "countText", count, "speed", 1000f);
         HeroScene.Profile.SavePersistentResourceCount("HOB5A", 1);
+        HeroScene.Profile.SavePersistentResourceCount("HOB50A", 1);
         Host.RunFrames(1);
 
         Click();
@@ -137,7 +138,7 @@ public class HiddenObjectTests
         var counter = Ui<TextMeshProUGUI>("Counter");
         Add<HobCounter>(counter.gameObject, "resource", _hob, "postfix", " found");
         Host.RunFrames(1);
-        Assert.Equal((0, "2 found"), (Count("Hob"), counter.text));
+        Assert.Equal((0, "3 found"), (Count("Hob"), counter.text));
     }
 
     [Fact]

@@ -76,11 +76,12 @@ namespace Profile
 
         /// <summary>
         /// The total saved under every name that starts with the given one: "HOB5" counts HOB5A,
-        /// HOB5B and so on.
+        /// HOB5B and so on, but not HOB50A (a number carrying on is another level's); "HOB" counts all.
         /// </summary>
         public int GetPersistentResourcesCount(string namePrefix)
         {
-            return (int)PersistentResources.Where(p => p.Key.StartsWith(namePrefix)).Sum(p => p.Value);
+            return (int)PersistentResources.Where(p => p.Key.StartsWith(namePrefix)
+                && !(char.IsDigit(namePrefix.LastOrDefault()) && char.IsDigit(p.Key.ElementAtOrDefault(namePrefix.Length)))).Sum(p => p.Value);
         }
 
         /// <summary>
