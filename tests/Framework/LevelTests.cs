@@ -50,6 +50,7 @@ public class LevelTests
 
         counted.StartListen();
         untriggered.StartListen();
+        Host.RunFrames(1);
         _level.ModifyResourceCount(_gold, 1);
         _level.ModifyResourceCount(_gold, 2);
         counted.StopListen();

@@ -31,8 +31,8 @@ public class TutorialTests
         EventManager.Instance.AddEventListener<TutorialEvent>(e => _events.Add(e.EventSubtype + " " + e.Target));
     }
 
-    private static Tutorial Step(Position position, string text = "no_path", BaseTrigger trigger = null, BaseTrigger close = null) => Set(new Tutorial(), "_position", position,
-        "_text", text, "skipClickBackground", true, "_tagCollection", new TagCollection("Bridge"), "_trigger", trigger, "_closeTriggers", new List<BaseTrigger> { close }.OfType<BaseTrigger>().ToList());
+    private static Tutorial Step(Position position, string text = "no_path", BaseTrigger trigger = null, BaseTrigger close = null, TagCollection tags = null) => Set(new Tutorial(),
+        "_position", position, "_text", text, "skipClickBackground", true, "_tagCollection", tags ?? new TagCollection("Bridge"), "_trigger", trigger, "_closeTriggers", new List<BaseTrigger> { close }.OfType<BaseTrigger>().ToList());
 
     private void Build(params Tutorial[] steps)
     {
@@ -45,6 +45,7 @@ public class TutorialTests
         var extra = new GameObject("Extra");
         _ui = Active(Add<TutorialUI>(Inactive("Tutorial"), "_window", _window.AddComponent<RectTransform>(), "_images", _images.ToList(), "_arrows", _arrows,
             "_texts", _texts.ToList(), "_closeButton", _close, "_arrowGoodDeeds1", extra, "_arrowGoodDeeds2", extra, "_arrowAbil1", extra));
+        Host.RunFrames(1);
     }
 
     [Fact]
@@ -59,6 +60,16 @@ public class TutorialTests
         tasks.CancelTask(tasks.AddTask(_bridge, Asset<Task>("Repair")));
         Assert.Equal(new[] { "Show 0", "Hide 0", "Show 1" }, _events);
         Assert.Equal((false, true, "Not enough heroes!"), (_images[1].gameObject.activeSelf, _images[2].gameObject.activeSelf, _texts[2].text));
+    }
+
+    [Fact]
+    public void AStepTaggingNoObjectShowsWithoutArrowsAndClosingBringsTheNext()
+    {
+        Build(Step(Position.Right, tags: new TagCollection()), Step(Position.Top, "no_heroes", Asset<TutorialTrigger>("AfterFirst", "_eventType", TutorialEventType.Hide)));
+        Assert.Equal((true, "There is no way there!", false), (_window.activeSelf, _texts[1].text, _arrows[0].gameObject.activeSelf));
+
+        _ui.HideTutorial();
+        Assert.Equal((true, "Not enough heroes!"), (_window.activeSelf, _texts[2].text));
     }
 
     [Theory]

@@ -79,9 +79,6 @@ namespace Level.Tutorial
             // Every entry is cast to Tutorial here and in other methods, so each configured
             // condition must be a Tutorial.
             _tutorials = SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Tutorials.ToList();
-            // The window, arrows and extra arrows start hidden until a condition fires (one with no
-            // trigger fires as it starts listening).
-            HideContent();
             if (_tutorials.Count != 0)
             {
                 foreach (var tutorial in _tutorials)
@@ -89,6 +86,9 @@ namespace Level.Tutorial
                     ((Tutorial)tutorial).StartListen();
                 }
             }
+
+            // The window, arrows and extra arrows start hidden until a condition fires.
+            HideContent();
         }
 
         private void OnTaskManagerEvent(TaskInQueueEvent taskInQueueEvent)

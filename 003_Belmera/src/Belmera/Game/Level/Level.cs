@@ -126,13 +126,13 @@ namespace Belmera.Game.Level
         }
 
         /// <summary>
-        /// Fills the list with the level objects that carry every one of the tags.
+        /// Fills the list with the level objects that carry every one of the tags; no tags match no object.
         /// </summary>
         public void GetLevelObjectsByTags(TagCollection tags, ref List<LevelObject.LevelObject> levelObjects)
         {
             levelObjects ??= new List<LevelObject.LevelObject>();
             levelObjects.Clear();
-            levelObjects.AddRange(LevelObjects.Where(o => o.TagCollection.Contains(tags)));
+            levelObjects.AddRange(LevelObjects.Where(o => tags.Any() && o.TagCollection.Contains(tags)));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Belmera.Common.Events;
 using Belmera.Common.Triggers;
 using Belmera.Utils.Singleton;
@@ -22,7 +23,7 @@ namespace Belmera.Game.Level
 
     /// <summary>
     /// Counts the times its trigger fires while listening and reports each count. One with no
-    /// trigger reports count 0 as soon as it starts listening.
+    /// trigger reports count 0 on the frame after it starts listening (once its listener is set up).
     /// </summary>
     [Serializable]
     public class LevelCondition
@@ -41,7 +42,7 @@ namespace Belmera.Game.Level
             CurrentCount = 0;
             if (_trigger == null)
             {
-                Report();
+                SceneSingleton<EventManager>.Instance.StartCoroutine(ReportNextFrame());
                 return;
             }
             SceneSingleton<EventManager>.Instance.AddEventListener<TriggerHandlerEvent>(OnTriggerHandlerEvent);
@@ -70,6 +71,12 @@ namespace Belmera.Game.Level
             CurrentCount++;
             // A fresh handler counts towards the next firing.
             Listen();
+            Report();
+        }
+
+        private IEnumerator ReportNextFrame()
+        {
+            yield return null;
             Report();
         }
 
