@@ -4,7 +4,9 @@ using Belmera.Common.Audio;
 using Belmera.Common.Events;
 using Belmera.Game.Bonuses;
 using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Runner;
 using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Level;
 using Level.Bonuses;
@@ -140,12 +142,15 @@ public class BonusTests
         var sprite = worker.AddComponent<SpriteRenderer>();
         sprite.sharedMaterial = new Material(Shader.Find("Unit"));
         Add<RenderedUnit>(worker, "sprite", sprite, "prefab", model, "levelObject", worker.AddComponent<LevelObject>());
+        Add<RunnerComponent>(worker, "_stateRuns", new List<RunnerComponent.StateRun> { new() { state = "RunToBase", targetTag = "Base", nextState = "Idle" } });
+        var basePoint = Point<NavGraphPoint>("Base", 0f, 1f);
+        basePoint.tag = "Base";
+        Edge(Point<NavGraphPoint>("Gate", 5f, 1f), basePoint);
         _level.AddBonus(Asset<AdditionalWorkerBonus>("Worker", "_duration", 1f, "_workerPrefab", worker));
         var spawned = start.transform.parent.GetComponentsInChildren<LevelObject>().Single();
-        Assert.Equal(("RunToBase", new Vector3(5f, 1f, 0f)), (spawned.CurrentStateName, spawned.transform.position));
         Host.RunFrames(55);
-        Assert.Equal("RunToBase", spawned.CurrentStateName);
-        spawned.CurrentStateName = "Idle";
-        Assert.Equal("FinishRun", spawned.CurrentStateName);
+        Assert.Equal(("RunToBase", true), (spawned.CurrentStateName, spawned.transform.position.x < 3f));
+        Host.RunFrames(35);
+        Assert.Equal(("FinishRun", new Vector3(0f, 1f, 0f)), (spawned.CurrentStateName, spawned.transform.position));
     }
 }

@@ -41,13 +41,23 @@ namespace Belmera.Game.LevelObject.Components.Runner
         /// </summary>
         public Vector3 Direction { get; private set; }
 
+        private void Awake()
+        {
+            // From Awake, so a state set on a fresh copy right after Instantiate is heard.
+            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+        }
+
         private void Start()
+        {
+            FindPoint();
+        }
+
+        private void FindPoint()
         {
             if (Point == null)
             {
                 Point = FindObjectsOfType<NavGraphPoint>().OrderBy(p => Vector3.Distance(p.Position, transform.position)).FirstOrDefault();
             }
-            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         }
 
         private void OnDestroy()
@@ -112,6 +122,7 @@ namespace Belmera.Game.LevelObject.Components.Runner
             {
                 return;
             }
+            FindPoint();
             foreach (var stateRun in _stateRuns.Where(r => r.state == levelObject.CurrentStateName))
             {
                 var target = GameObject.FindGameObjectWithTag(stateRun.targetTag)?.GetComponent<NavGraphPoint>();
