@@ -62,7 +62,7 @@ public class LevelTests
     [Fact]
     public void LevelStartsWithItsBonusesWhichEndAfterTheirDuration()
     {
-        var bonus = Asset<Bonus>("Haste", "_duration", 1f);
+        var bonus = Asset<Haste>("Haste", "_duration", 1f);
         SceneSingleton<EventManager>.Instance.AddEventListener<BonusEvent>(e => _events.Add(e.Target.name + " " + e.EventSubtype));
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelEvent>(e => _events.Add(e.EventSubtype.ToString()));
         _level.AddBonus(bonus);
@@ -71,14 +71,22 @@ public class LevelTests
         Host.RunFrames(40);
         Assert.True(_level.Started);
         Assert.Equal(new[] { "Haste Activated", "LocationLoadingCompleted" }, _events);
+        Assert.False(bonus.Ended);
 
         Host.RunFrames(15);
-        Assert.Equal("Haste Deactivated", _events[2]);
+        Assert.True(bonus.Ended);
         var time = _level.CurrentLevelTime;
         Assert.InRange(time, 1f, 1.2f);
 
         _level.Paused = true;
         Host.RunFrames(10);
         Assert.Equal(time, _level.CurrentLevelTime);
+    }
+
+    private class Haste : Bonus
+    {
+        public bool Ended;
+
+        protected override void PerformDeactivation() => Ended = true;
     }
 }

@@ -103,14 +103,19 @@ public class BonusTests
     [Fact]
     public void ReduceBonusAndVillagerEndCooldowns()
     {
+        Set(_reduce, "_duration", 1.5f);
         var villager = Add<LevelObject>(Inactive("Villager"));
         Active(Add<Villager>(villager.gameObject, "deltaTime", 100f));
-        _level.AddBonus(_reduce);
-        Host.RunFrames(1);
-        Assert.Equal(new[] { "BonusReady RobinShot" }, _events);
         villager.CurrentStateName = "Thanks";
         Host.RunFrames(1);
-        Assert.Equal(new[] { "BonusReady RobinShot", "BonusReady JohnReduce" }, _events);
+        var buttons = _container.GetComponentsInChildren<BonusButton>();
+        Click(buttons[0]);
+        Host.RunFrames(55);
+        Click(buttons[1]);
+        Click(buttons[0]);
+        Host.RunFrames(80);
+        Assert.Equal(new[] { "BonusReady RobinShot", "BonusReady JohnReduce", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot",
+            "BonusActivated JohnReduce", "BonusReady RobinShot", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot", "BonusDeactivated JohnReduce" }, _events);
     }
 
     [Fact]

@@ -7,8 +7,7 @@ namespace Belmera.Game.Bonuses
 {
     public enum BonusEventType
     {
-        Activated,
-        Deactivated
+        Activated
     }
 
     public class BonusEvent : BaseEvent<BonusEventType, Bonus>
@@ -53,7 +52,6 @@ namespace Belmera.Game.Bonuses
 
         protected virtual void PerformDeactivation()
         {
-            Dispatch(BonusEventType.Deactivated);
         }
 
         private void Dispatch(BonusEventType eventType)
