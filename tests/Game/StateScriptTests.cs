@@ -166,13 +166,13 @@ namespace Tests.Game
         [Fact]
         public void ShipWaitsOnLoadingAndHidesHeroesThatFinish()
         {
+            Level();
             var ship = Inactive("Ship");
             Add<LevelObject>(ship, "_currentStateName", "Sail");
             Active(Add<Ship>(ship));
-            Level();
             var boat = Active(Add<LevelObject>(Inactive("Boat")));
             var sprites = new[] { _robin, boat }.Select(o => Add<SpriteRenderer>(new GameObject("Sprite") { transform = { parent = o.transform } })).ToArray();
-            Host.RunFrames(1);
+            Host.RunFrames(2);
             Assert.Equal("waitHeroes", ship.GetComponent<LevelObject>().CurrentStateName);
 
             boat.CurrentStateName = "Finish";

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Belmera.Common.Events;
@@ -57,7 +58,7 @@ namespace Belmera.Game.Level
 
         public List<ResourceValue> OnLevelResources => _resources;
 
-        private void Start()
+        private IEnumerator Start()
         {
             foreach (var resourceValue in _levelConfig.StartResources)
             {
@@ -68,6 +69,8 @@ namespace Belmera.Game.Level
             {
                 bonus.Activate();
             }
+            // Announced on the next frame, once every object of the loaded scene has had its Start.
+            yield return null;
             SceneSingleton<EventManager>.Instance?.DispatchEvent(new LevelEvent(LevelEventType.LocationLoadingCompleted, this));
         }
 
