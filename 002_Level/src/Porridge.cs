@@ -49,8 +49,8 @@ public class Porridge : MonoBehaviour
         basePoint = GameObject.FindGameObjectWithTag("HeroesFlag").GetComponent<NavGraphPoint>();
         collider2D = GetComponent<CircleCollider2D>();
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelState);
-        // The static counter is never reset here, so it keeps counting across scene loads and the
-        // handler fires only for the first hero ever started.
+        // The static counter is reset when the level's heroes go, so the handler fires for the
+        // first hero started in each level.
         countSpawnHeroes++;
         if (countSpawnHeroes == 1)
         {
@@ -115,6 +115,7 @@ public class Porridge : MonoBehaviour
     
     protected void OnDestroy()
     {
+        countSpawnHeroes = 0;
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelState);
     }
 }

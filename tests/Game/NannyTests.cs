@@ -5,6 +5,7 @@ using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static ModelScene;
 using static Tests.Game.J3;
@@ -13,14 +14,19 @@ namespace Tests.Game;
 
 public class NannyTests
 {
-    private readonly Waypoint _spot;
-    private readonly LevelObject _nanny;
+    private Waypoint _spot;
+    private LevelObject _nanny;
     private readonly Resource _lever = Asset<Resource>("Lever");
 
     public NannyTests()
     {
         Services();
-        Porridge.countSpawnHeroes = 0;
+        Host.RegisterScene("level_nanny", Build);
+        SceneManager.LoadScene("level_nanny");
+    }
+
+    private void Build()
+    {
         Lvl();
         _spot = Road();
         var go = Inactive("Nanny");
@@ -50,6 +56,9 @@ public class NannyTests
     [Fact]
     public void AFreeHeroIsHitAndFreedByItsTask()
     {
+        Hero("Robin");
+        Host.RunFrames(1);
+        SceneManager.LoadScene("level_nanny");
         var robin = Hero("Robin");
         var john = Hero("John");
         J3.Hero("Will").SetActive(true);
