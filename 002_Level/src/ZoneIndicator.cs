@@ -43,7 +43,7 @@ public class ZoneIndicator : MonoBehaviour
     }
     private void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
     {
-        if (levelObjectEvent.Target != _levelObject)
+        if (levelObjectEvent.Target != _levelObject || levelObjectEvent.EventSubtype != LevelObjectEventType.CurrentStateChanged)
         {
             return;
         }

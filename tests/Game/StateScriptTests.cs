@@ -209,8 +209,7 @@ namespace Tests.Game
             Host.RunFrames(25);
             Assert.True(zone.color.a < 0.2f);
             Host.RunFrames(100);
-            Assert.Equal("Fired", catapult.CurrentStateName);
-            Assert.False(aim.activeSelf);
+            Assert.Equal(("Fired", false, 1f), (catapult.CurrentStateName, aim.activeSelf, zone.color.a));
         }
 
         [Fact]
