@@ -18,25 +18,21 @@ namespace Tests.Game;
 public class WorkProgressTests
 {
     private readonly Task _repair;
+    private readonly WorkerResource _hero = Asset<WorkerResource>("Hero");
     private readonly LevelObject _bridge;
     private readonly Image _bar;
     private readonly Vector3 _mouseAt;
     private readonly GameObject _drawer;
-    private readonly NavGraphEdge _road;
 
     public WorkProgressTests()
     {
         Host.Reset();
-        var hero = Asset<WorkerResource>("Hero");
-        _repair = Asset<Task>("Repair", "_costs", new List<TaskCost> { Cost(hero, 1) }, "_workTime", 2f);
+        _repair = Asset<Task>("Repair", "_costs", new List<TaskCost> { Cost(_hero, 1) }, "_workTime", 2f);
         BuildLevel();
         var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         var spot = Point<Waypoint>("Spot", 3f, 0f);
-        _road = Edge(Point<NavGraphPoint>("Base", 0f, 0f), spot);
-        var worker = Inactive("Worker");
-        Add<LevelObject>(worker, "_currentStateName", "Idle");
-        Add<RunnerComponent>(worker, "_speed", 30f);
-        Active(Add<WorkerComponent>(worker, "_resource", hero));
+        Edge(Point<NavGraphPoint>("Base", 0f, 0f), spot);
+        Worker("Worker", _hero);
         var bridge = Inactive("Bridge", 3f, 1f);
         bridge.AddComponent<BoxCollider2D>();
         _bridge = Add<LevelObject>(bridge, "_states", new List<LevelObjectState> { State("Broken", _repair) }, "_currentStateName", "Broken");
@@ -48,6 +44,14 @@ public class WorkProgressTests
         Active(Add<WorkProgressDrawer>(_drawer, "_bar", _bar = Img()));
         _mouseAt = camera.WorldToScreenPoint(_bridge.transform.position);
         Host.RunFrames(1);
+    }
+
+    private static void Worker(string name, WorkerResource hero)
+    {
+        var worker = Inactive(name);
+        Add<LevelObject>(worker, "_currentStateName", "Idle");
+        Add<RunnerComponent>(worker, "_speed", 30f);
+        Active(Add<WorkerComponent>(worker, "_resource", hero));
     }
 
     [Fact]
@@ -82,9 +86,17 @@ public class WorkProgressTests
     [Fact]
     public void FailedTaskHidesBar()
     {
-        _road.Closed = true;
         TaskManager.Instance.AddTask(_bridge, _repair);
+        Host.RunFrames(60);
         Host.SetMouse(_mouseAt);
+        Worker("Idler", _hero);
+        var gate = Add<LevelObject>(Inactive("Gate", -3f, 0f), "_currentStateName", "Shut");
+        var far = Point<Waypoint>("Far", -3f, 0f);
+        Active(Add<WorkComponent>(gate.gameObject, "_workpoint", far, "_waypoints", new List<Waypoint> { far }));
+        Host.RunFrames(1);
+        Assert.True(_drawer.activeSelf);
+
+        TaskManager.Instance.AddTask(gate, _repair);
         Host.RunFrames(1);
         Assert.False(_drawer.activeSelf);
     }
