@@ -13,6 +13,7 @@ using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
+using Belmera.Utils.Tags;
 using Level;
 using Level.ContextMenu;
 using Level.Tutorial;
@@ -120,14 +121,22 @@ public class ContextMenuTests
         _work = Active(Add<WorkComponent>(bridge, "_workpoint", spot, "_waypoints", new List<Waypoint> { spot }));
         (_fog, _tip) = (HeroScene.Collider("Fog", "Fog", 100f, 0f), HeroScene.Tooltip());
         Active(Add<BlockedPathDrawer>(Inactive("Drawer"), "_marker", _marker));
-        _tutorial = Active(Add<TutorialUI>(Inactive("Tutorial"), "_window", new GameObject("Window").AddComponent<RectTransform>(), "_arrows", new RectTransform[0],
-            "_arrowGoodDeeds1", new GameObject(), "_arrowGoodDeeds2", new GameObject(), "_arrowAbil1", new GameObject()));
         Active(Add<ContextMenu>(Inactive("Menu"), "_baseTag", "Base", "TaskUnavailableSound", _fail, "_levelObjectClick", _click));
         EventManager.Instance.AddEventListener<ContextMenuEvent>(e => _events.Add("Menu " + e.Target.name));
         EventManager.Instance.AddEventListener<NoResourceEvent>(e => _events.Add(e.EventSubtype + " " + e.Target?.name));
         EventManager.Instance.AddEventListener<TriggerHandlerEvent>(e => _stops.Add(e.Target));
+    }
+
+    /// <summary>The tutorial UI with the level config's steps, then the first frame.</summary>
+    void Start(params Tutorial[] steps)
+    {
+        _level.LevelConfig.Tutorials.AddRange(steps);
+        _tutorial = Active(Add<TutorialUI>(Inactive("Tutorial"), "_window", new GameObject("Window").AddComponent<RectTransform>(), "_arrows", new RectTransform[0],
+            "_closeButton", new GameObject(), "_arrowGoodDeeds1", new GameObject(), "_arrowGoodDeeds2", new GameObject(), "_arrowAbil1", new GameObject()));
         Host.RunFrames(1);
     }
+
+    static Tutorial Step(params object[] settings) => Set(Set(new Tutorial(), "_text", "no_path", "_tagCollection", new TagCollection()), settings);
 
     void RightClick() => HeroScene.Click(_bridge, 1);
 
@@ -141,6 +150,7 @@ public class ContextMenuTests
     [Fact]
     public void AffordableTaskIsQueuedAndDone()
     {
+        Start();
         RightClick();
         Assert.Equal((_repair, _click.Clip), (_work.CurrentTask.Task, HeroScene.Played().Single()));
         Host.RunFrames(150);
@@ -150,11 +160,11 @@ public class ContextMenuTests
     [Fact]
     public void QueuedTaskIsCancelledUnlessTutorialForbids()
     {
+        Start(Step("noCancelable", true), Step("_trigger", Asset<TutorialTrigger>("Closed", "_eventType", TutorialEventType.Hide)));
         RightClick();
-        Host.SetField(_tutorial, "noCancelable", true);
         RightClick();
         Assert.NotNull(_work.CurrentTask);
-        Host.SetField(_tutorial, "noCancelable", false);
+        _tutorial.HideTutorial();
         RightClick();
         Assert.Equal((null, 5), (_work.CurrentTask, _level.GetResourceCount(_wood)));
     }
@@ -162,6 +172,7 @@ public class ContextMenuTests
     [Theory, InlineData(false), InlineData(true)]
     public void ShortResourcesRaiseEventsAndTooltip(bool heroBusy)
     {
+        Start();
         var fits = Listen(Asset<ContextMenuTrigger>("T", "_task", _repair, "_eventType", ContextMenuEventType.NO_RESOURCE));
         Listen(Asset<ContextMenuTrigger>("Other", "_task", Asset<Task>("Other"), "_eventType", ContextMenuEventType.NO_RESOURCE));
         _level.ModifyResourceCount(_wood, 1);
@@ -179,6 +190,7 @@ public class ContextMenuTests
     [Fact]
     public void NoPathShowsBlockedPath()
     {
+        Start();
         var handler = Listen(Asset<BlockedPathTrigger>("T"));
         _road.Closed = true;
         RightClick();
@@ -190,27 +202,17 @@ public class ContextMenuTests
     [Fact]
     public void RoofAndRestrictionsSwallowClickFogExplains()
     {
+        Start(Step("_restrictedTasks", new[] { Asset<Task>("Other") }));
+        RightClick();
+        _tutorial.HideTutorial();
         var roof = HeroScene.Collider("Roof", "Roof", 3f, 1f);
         RightClick();
         roof.SetActive(false);
         _level.LevelConfig.RestrictedTasks.Add(_repair);
         RightClick();
-        _level.LevelConfig.RestrictedTasks.Clear();
-        Host.SetField(_tutorial, "_restrictedTasks", new[] { Asset<Task>("Other") });
-        RightClick();
         Assert.Equal((null, 0, false), (_work.CurrentTask, HeroScene.Played().Count, _tip.gameObject.activeSelf));
         _fog.transform.position = _bridge.transform.position;
         RightClick();
         Assert.Equal("Clear the fog first.", _tip.text);
-    }
-
-    [Fact]
-    public void TutorialTriggerFitsItsIndexOnly()
-    {
-        var handler = Listen(Asset<TutorialTrigger>("T", "_tutorialIndex", 2, "_eventType", TutorialEventType.Hide));
-        EventManager.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Hide, 1));
-        Assert.Empty(_stops);
-        EventManager.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Hide, 2));
-        Assert.Equal(handler, _stops.Single());
     }
 }

@@ -85,6 +85,8 @@ public class TutorialTests
         }
         else
         {
+            EventManager.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Show, 6));
+            Assert.True(_window.activeSelf);
             EventManager.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Show, 7));
         }
         Assert.Equal((false, "Hide 0"), (_window.activeSelf, _events.Last()));
