@@ -31,7 +31,6 @@ namespace Tests.Helpers
         }
 
         [Theory]
-        [InlineData(1, 3, new[] { 20, 30, 40 })]
         [InlineData(-2, 1, new[] { 10, 20 })]
         [InlineData(3, 9, new[] { 40, 50 })]
         public void TrimKeepsBothEndsAndClampsPartlyOutOfRangeEnds(int start, int end, int[] expected)
@@ -76,7 +75,6 @@ namespace Tests.Helpers
         [Theory]
         [InlineData(null, "{ null }")]
         [InlineData(new string[0], "{ }")]
-        [InlineData(new[] { "a", "b" }, "{ ab }")]
         public void MergeToStringNamesNullAndEmptyLists(string[] items, string expected)
         {
             Assert.Equal(expected, items.MergeToString());

@@ -39,7 +39,7 @@ namespace Tests.Helpers
         [Fact]
         public void ATaggedColliderEnteringAndLeavingReachesTheTriggerEvent()
         {
-            var sensor = Delegate<TriggerDelegate>(true, ("onTriggered", new TriggerDelegate.CollisionEvent()), ("mode", DelegateFireMode.OnEnterAndExit));
+            var sensor = Delegate<TriggerDelegate>(true, ("mode", DelegateFireMode.OnEnterAndExit));
             sensor.TagMask = new TagMask("Player");
             sensor.OnTriggered.AddListener((other, entered) => _log.Add($"{other.name}:{entered}"));
             PassThrough();
@@ -71,7 +71,7 @@ namespace Tests.Helpers
         {
             var sensor = Delegate<CollisionDelegate>(false);
             sensor.Mode = mode;
-            sensor.OnCollision.AddListener((collision, entered) => _log.Add(collision.gameObject.name == "Other" ? entered.ToString() : "?"));
+            sensor.OnCollision.AddListener((collision, entered) => _log.Add(collision.collider.name == "Other" ? entered.ToString() : "?"));
             PassThrough();
 
             Assert.Equal(expected, string.Join(",", _log));

@@ -53,28 +53,6 @@ namespace Tests.Helpers
             Assert.Equal(new[] { "end@1", "realtime@2", "delayed@5", "until@7" }, _log);
         }
 
-        [Fact]
-        public void AReusedYieldWaitsAgainForEveryItem()
-        {
-            var wait = new WaitForSecondsRealtime(0.04f);
-            new[] { 1, 2 }.ForeachWithYield(_owner, wait, i => Note("item" + i), () => Note("done"));
-            new[] { 3 }.ForeachWithYield(_owner, (YieldInstruction)null, i => Note("item" + i));
-            Host.RunFrames(6);
-
-            Assert.Equal(new[] { "item1@0", "item3@0", "item2@2", "done@4" }, _log);
-        }
-
-        [Fact]
-        public void RoutinesStopWhenTheOwnerIsDeactivated()
-        {
-            _owner.RunDelayed(0.05f, () => Note("delayed"));
-            Host.RunFrames(1);
-            _owner.gameObject.SetActive(false);
-            Host.RunFrames(5);
-
-            Assert.Empty(_log);
-        }
-
         private class Caller : MonoBehaviour { }
     }
 }

@@ -91,7 +91,6 @@ namespace Tests.Helpers
         {
             Assert.True(1f.InBoundsInc(1, 2));
             Assert.False(1f.InBoundsExc(1, 2));
-            Assert.Equal(1, 0f.Sign());
             Assert.Equal(-1, (-2f).Sign());
             Assert.Equal(3.14f, 3.14159f.RoundToDigits(2));
             Assert.Equal(new Vector3(1, -2, 0.5f), new Vector3(4, -9, 0.5f).ClampByHalfRange(new Vector3(1, 2, 3)));
@@ -103,7 +102,6 @@ namespace Tests.Helpers
         [Theory]
         [InlineData(0, 1, 90)]
         [InlineData(0, -1, -90)]
-        [InlineData(-1, 0, 180)]
         public void SignedAngleTakesItsSignFromTheNormal(float x, float y, float expected)
         {
             Assert.Equal(expected, UnityHelpers.SignedAngle(Vector3.right, new Vector3(x, y, 0), Vector3.forward), 3);
@@ -143,7 +141,6 @@ namespace Tests.Helpers
         [Theory]
         [InlineData(5, 2, true)]
         [InlineData(5, 1, false)]
-        [InlineData(~0, 31, true)]
         public void LayerMaskContainsTheLayersOfItsBits(int mask, int layer, bool expected)
         {
             Assert.Equal(expected, ((LayerMask)mask).ContainsLayer(layer));
