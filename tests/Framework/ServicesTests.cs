@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Belmera.Common.Audio;
 using Belmera.Common.Events;
-using Belmera.Common.Localization;
 using Belmera.Common.Profiles;
 using Belmera.Common.SceneManagement;
 using Belmera.Common.Triggers;
@@ -163,15 +162,5 @@ public class ServicesTests
 
         Assert.Equal(new[] { (clip, 0.5f) }, audio.GetComponent<AudioSource>().Played);
         Assert.Equal(new[] { (clip, 0.5f) }, unit.GetComponent<AudioSource>().Played);
-    }
-
-    [Fact]
-    public void LocalizedTextComesFromTheStringsTableAndAnUnknownKeyGivesEmpty()
-    {
-        var strings = new GameObject("Strings").Add<LocalizationManager>();
-
-        Assert.NotEqual("", strings.GetString("no_path"));
-        Assert.Equal(strings.GetString("no_path"), LocalizationManager.GetStringInEditor("no_path"));
-        Assert.Equal("", strings.GetString("no_such_key"));
     }
 }

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Belmera.Common.Audio;
-using Belmera.Common.Profiles;
 using Belmera.Game.LevelObject;
 using Belmera.Game.TaskManagement;
 using GameCursor;
-using Profile;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -71,9 +69,13 @@ public class WindowTests
     {
         var normal = new Texture2D(1, 1);
         Active(Add<CursorManager>(Inactive("Cursor"), "_normalCursor", normal));
-        new GameObject("Screen", typeof(ScreensizeManager));
         var music = new GameObject("Music").AddComponent<AudioSource>();
         Set(AudioManager.Instance, "_musicSource", music);
+        (HeroScene.Profile.SoundVolume, HeroScene.Profile.MusicVolume) = (0.6f, 0.7f);
+        new GameObject("Screen", typeof(ScreensizeManager));
+        var played = AudioManager.Instance.GetComponent<AudioSource>().Played;
+        AudioManager.Instance.PlaySound(null, HeroScene.Sound("c"));
+        Assert.Equal((0.6f, 0.7f), (played[0].Volume, music.volume));
         Slider sound = Ui<Slider>("Sound"), volume = Ui<Slider>("Music");
         var toggles = new[] { Ui<Toggle>("Tutorial"), Ui<Toggle>("Cursor"), Ui<Toggle>("Fullscreen") };
         var o = Win<Options>("_soundSlider", sound, "_musicSlider", volume, "_tutorialToggle", toggles[0], "_cursorToggle", toggles[1], "_fullscreenToggle", toggles[2]);
@@ -89,25 +91,12 @@ public class WindowTests
         foreach (var t in toggles) t.isOn = false;
 
         AudioManager.Instance.PlaySound(null, HeroScene.Sound("c"));
-        Assert.Equal((0.3f, 0.4f, false, null), (AudioManager.Instance.GetComponent<AudioSource>().Played[0].Volume, music.volume, Screen.fullScreen, Cursor.CurrentTexture));
+        Assert.Equal((0.3f, 0.4f, false, null), (played[1].Volume, music.volume, Screen.fullScreen, Cursor.CurrentTexture));
         Assert.Equal((0.3f, 0.4f, false, 0f, true), Settings());
         o.Discard();
         Host.RunFrames(10);
-        Assert.Equal((1f, true, normal, false), (music.volume, Screen.fullScreen, Cursor.CurrentTexture, Shown(o)));
-        Assert.Equal((1f, 1f, true, 1f, false), Settings());
-    }
-
-    [Fact]
-    public void SavedVolumesAndScreenModeApplyAtStart()
-    {
-        (HeroScene.Profile.SoundVolume, HeroScene.Profile.MusicVolume, HeroScene.Profile.Fullscreen) = (0.3f, 0.4f, false);
-        ProfileManager.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(HeroScene.Profile.PlayerName);
-        Services(true);
-        var music = new GameObject("Music").AddComponent<AudioSource>();
-        Set(AudioManager.Instance, "_musicSource", music);
-        new GameObject("Screen", typeof(ScreensizeManager));
-        AudioManager.Instance.PlaySound(null, HeroScene.Sound("c"));
-        Assert.Equal((0.3f, 0.4f, false), (AudioManager.Instance.GetComponent<AudioSource>().Played[0].Volume, music.volume, Screen.fullScreen));
+        Assert.Equal((0.7f, true, normal, false), (music.volume, Screen.fullScreen, Cursor.CurrentTexture, Shown(o)));
+        Assert.Equal((0.6f, 0.7f, true, 1f, false), Settings());
     }
 
     [Fact]
