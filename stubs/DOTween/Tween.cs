@@ -140,11 +140,12 @@ namespace DG.Tweening
         /// </summary>
         private bool Locked()
         {
-            if (started || begun || killed)
+            bool locked = started || begun || killed;
+            if (locked)
             {
                 UnityEngine.Debug.LogWarning("The Sequence has started or was killed and is now locked: nothing can be added to it");
             }
-            return started || begun || killed;
+            return locked;
         }
 
         private Sequence Add(Tween t, float at, TweenCallback callback)
