@@ -67,15 +67,7 @@ public class BonusTests
 
     void Send(WorkerComponentEventType type) => EventManager.Instance.DispatchEvent(new WorkerComponentEvent(type, _hero));
 
-    static void Click(BonusButton button)
-    {
-        Host.SetPointer(button.GetComponentInChildren<Button>().gameObject);
-        Host.SetMouseButton(0, true);
-        Host.RunFrames(1);
-        Host.SetMouseButton(0, false);
-        Host.RunFrames(1);
-        Host.SetPointer(null);
-    }
+    static void Click(BonusButton button) => HeroScene.Click(button.GetComponentInChildren<Button>(), 0);
 
     [Fact]
     public void ButtonCoolsDownRunsBonusesShowsTooltip()

@@ -32,7 +32,10 @@ public class WorkProgressTests
         var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         var spot = Point<Waypoint>("Spot", 3f, 0f);
         Edge(Point<NavGraphPoint>("Base", 0f, 0f), spot);
-        Worker("Worker", _hero);
+        var worker = Inactive("Worker");
+        Add<LevelObject>(worker, "_currentStateName", "Idle");
+        Add<RunnerComponent>(worker, "_speed", 30f);
+        Active(Add<WorkerComponent>(worker, "_resource", _hero));
         var bridge = Inactive("Bridge", 3f, 1f);
         bridge.AddComponent<BoxCollider2D>();
         _bridge = Add<LevelObject>(bridge, "_states", new List<LevelObjectState> { State("Broken", _repair) }, "_currentStateName", "Broken");
@@ -44,14 +47,6 @@ public class WorkProgressTests
         Active(Add<WorkProgressDrawer>(_drawer, "_bar", _bar = Img()));
         _mouseAt = camera.WorldToScreenPoint(_bridge.transform.position);
         Host.RunFrames(1);
-    }
-
-    private static void Worker(string name, WorkerResource hero)
-    {
-        var worker = Inactive(name);
-        Add<LevelObject>(worker, "_currentStateName", "Idle");
-        Add<RunnerComponent>(worker, "_speed", 30f);
-        Active(Add<WorkerComponent>(worker, "_resource", hero));
     }
 
     [Fact]
@@ -89,7 +84,7 @@ public class WorkProgressTests
         TaskManager.Instance.AddTask(_bridge, _repair);
         Host.RunFrames(60);
         Host.SetMouse(_mouseAt);
-        Worker("Idler", _hero);
+        HeroScene.Hero(_hero);
         var gate = Add<LevelObject>(Inactive("Gate", -3f, 0f), "_currentStateName", "Shut");
         var far = Point<Waypoint>("Far", -3f, 0f);
         Active(Add<WorkComponent>(gate.gameObject, "_workpoint", far, "_waypoints", new List<Waypoint> { far }));
