@@ -29,10 +29,10 @@ public class Villager : MonoBehaviour
             return;
         }
         
-        // Every event of this object while in the target state, except its completion, shortens
-        // the cooldowns, so several events can shorten them more than once.
+        // Only the change into the target state shortens the cooldowns, so a completed task
+        // (state change, then Triggered) shortens them once.
         if (levelObjectEvent.Target.CurrentStateName == targetStateName &&
-            levelObjectEvent.EventSubtype != LevelObjectEventType.CurrentStateCompleted)
+            levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged)
         {
             DecreaseBonusesCooldown();
         }

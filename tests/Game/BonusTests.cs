@@ -48,7 +48,7 @@ public class BonusTests
         var heroBonuses = new[]
         {
             Bonus(robin, "RobinUpgrade", new[] { 100f, 1f }, new List<Bonus>(), new List<Bonus> { _shot, _extra }),
-            Bonus(john, "JohnUpgrade", new[] { 100f }, new List<Bonus> { _reduce })
+            Bonus(john, "JohnUpgrade", new[] { 3f }, new List<Bonus> { _reduce })
         };
         _container = Active(Add<BonusesContainer>(Inactive("Bonuses"), "_bonusButtonPrefab", button, "_heroBonuses", heroBonuses)).transform;
         Active(Add<BonusManualActivator>(Inactive("Activator"), "heroes", new List<GameObject> { robin, john }));
@@ -97,16 +97,17 @@ public class BonusTests
     {
         Set(_reduce, "_duration", 1.5f);
         var villager = Add<LevelObject>(Inactive("Villager"));
-        Active(Add<Villager>(villager.gameObject, "deltaTime", 100f));
+        Active(Add<Villager>(villager.gameObject, "deltaTime", 1.5f));
         villager.CurrentStateName = "Thanks";
+        EventManager.Instance.DispatchEvent(new LevelObjectEvent(LevelObjectEventType.Triggered, villager));
         Host.RunFrames(1);
         var buttons = _container.GetComponentsInChildren<BonusButton>();
         Click(buttons[0]);
-        Host.RunFrames(55);
+        Host.RunFrames(75);
         Click(buttons[1]);
         Click(buttons[0]);
         Host.RunFrames(80);
-        Assert.Equal(new[] { "BonusReady RobinShot", "BonusReady JohnReduce", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot",
+        Assert.Equal(new[] { "BonusReady RobinShot", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot", "BonusReady JohnReduce",
             "BonusActivated JohnReduce", "BonusReady RobinShot", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot", "BonusDeactivated JohnReduce" }, _events);
     }
 
