@@ -52,7 +52,13 @@ namespace DG.Tweening
 
         public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : duration;
 
-        public bool IsPlaying() => started && !killed && !complete;
+        /// <summary>As DOTween's autoplay: a tween plays from its creation, even before its first frame moves it.</summary>
+        public bool IsPlaying() => !killed && !complete;
+
+        /// <summary>As DOTween's auto-kill: a killed or completed tween is no longer active.</summary>
+        public bool IsActive() => !killed && !complete;
+
+        public float Elapsed(bool includeLoops = true) => elapsed;
 
         /// <summary>Stops the tween where it stands (or at its end when complete is true).</summary>
         public void Kill(bool complete = false)

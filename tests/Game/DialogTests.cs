@@ -75,6 +75,7 @@ public class DialogTests
     [Fact]
     public void AfterLevelDialogOpensOnceStepsLinesAndSavesSeen()
     {
+        using var logged = new Tests.Support.LoggedErrors();
         Load("level_3");
         Assert.Equal((true, false, Color.white, (0.6f, 0.5f)), (_window.activeSelf, _canvas.activeSelf, _heroes[0].color, Scales));
         Assert.Equal(("Robin", "There is no way there!", 1f), (Line(0).LeftTextName.text, Line(0).LeftTextDialog.text, Line(0).LeftTextDialog.color.a));
@@ -85,7 +86,7 @@ public class DialogTests
         Assert.Equal(("John", 0.7f, (0.5f, 0.6f)), (Line(1).RightTextName.text, Line(0).LeftTextDialog.color.a, Scales));
         _ui.ShowPrevDialog();
         Host.RunFrames(70);
-        Assert.Equal(((0.6f, 0.5f), 0f), (Scales, Line(1).RightTextDialog.color.a));
+        Assert.Equal(((0.6f, 0.5f), 0f, 1f, 0), (Scales, Line(1).RightTextDialog.color.a, Line(0).LeftTextDialog.color.a, logged.Messages.Count));
 
         _ui.ShowLastDialog();
         _ui.ShowLastDialog();

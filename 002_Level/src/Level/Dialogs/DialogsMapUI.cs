@@ -397,8 +397,9 @@ namespace Level.Dialogs
 
         private void SequenceAppend(GameObject gameObject, TextMeshProUGUI textName, TextMeshProUGUI textDialog, float value)
         {
-            // A sequence still running is killed, and the fades are then appended to a new sequence.
-            if (sequenceText.IsPlaying())
+            // A sequence that has already run or ended takes no more tweens: it is killed, and the
+            // fades are then appended to a new sequence. One made in this step collects them all.
+            if (!sequenceText.IsActive() || sequenceText.Elapsed() > 0f)
             {
                 sequenceText.Kill();
                 sequenceText = DOTween.Sequence();
@@ -479,13 +480,13 @@ namespace Level.Dialogs
 
         private void SequenceAppend(Image image, Color color, Transform transform, Vector3 vector)
         {
-            if (sequenceColorHero.IsPlaying())
+            if (!sequenceColorHero.IsActive() || sequenceColorHero.Elapsed() > 0f)
             {
                 sequenceColorHero.Kill();
                 sequenceColorHero = DOTween.Sequence();
             }
             sequenceColorHero.Append(image.DOColor(color, 0.5f));
-            if (sequenceScaleHero.IsPlaying())
+            if (!sequenceScaleHero.IsActive() || sequenceScaleHero.Elapsed() > 0f)
             {
                 sequenceScaleHero.Kill();
                 sequenceScaleHero = DOTween.Sequence();
@@ -497,8 +498,8 @@ namespace Level.Dialogs
         {
             _window.SetActive(value: true);
             uiCanvas.SetActive(value: false);
-            // New sequences are made for every step, so the kill checks above only see this step's
-            // tweens.
+            // New sequences are made for every step; the dimming in DeactivatePreviousHero, which
+            // runs first, gets new ones from the checks above.
             sequenceText = DOTween.Sequence();
             sequenceColorHero = DOTween.Sequence();
             sequenceScaleHero = DOTween.Sequence();
