@@ -51,7 +51,7 @@ public class BonusTests
             Bonus(john, "JohnUpgrade", new[] { 3f }, new List<Bonus> { _reduce })
         };
         _container = Active(Add<BonusesContainer>(Inactive("Bonuses"), "_bonusButtonPrefab", button, "_heroBonuses", heroBonuses)).transform;
-        Active(Add<BonusManualActivator>(Inactive("Activator"), "heroes", new List<GameObject> { robin, john }));
+        Active(Add<BonusManualActivator>(Inactive("Activator"), "heroes", new List<GameObject> { robin, john, new GameObject("Tuck") }));
         _hero = HeroScene.Hero(Asset<WorkerResource>("Hero"));
         (_robinParticles, _johnParticles) = (Inactive("RP"), Inactive("JP"));
         Active(Add<BonusParticles>(_hero.gameObject, "robinParticles", _robinParticles, "johnParticles", _johnParticles));
@@ -78,9 +78,11 @@ public class BonusTests
         Click(robin);
         Host.RunFrames(53);
         Assert.Equal(new[] { "BonusReady RobinShot" }, _events);
+        _reduce.Activate();
         Click(robin);
+        Host.RunFrames(25);
         Assert.True(_robinParticles.activeSelf);
-        Host.RunFrames(55);
+        Host.RunFrames(30);
         Assert.Equal(new[] { "BonusReady RobinShot", "BonusActivated RobinShot", "BonusActivated Extra", "BonusDeactivated RobinShot" }, _events);
         Assert.Equal(new[] { _ready.Clip, _on.Clip, _off.Clip }, HeroScene.Played());
         Assert.False(_robinParticles.activeSelf);

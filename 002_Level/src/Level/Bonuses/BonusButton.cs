@@ -139,6 +139,8 @@ namespace Level.Bonuses
             {
                 return;
             }
+            // The active phase counts from zero, whatever a cooldown reduction added while ready.
+            _currentCooldown = 0f;
             var bonuses = _bonuses.bonuses;
             foreach (Bonus bonus in bonuses)
             {

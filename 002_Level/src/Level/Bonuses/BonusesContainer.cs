@@ -20,6 +20,11 @@ namespace Level.Bonuses
         /// </summary>
         public void ShowBonus(GameObject heroPrefab)
         {
+            // A hero with no bonus set up here gets no button.
+            if (GetHeroBonus(heroPrefab) == null)
+            {
+                return;
+            }
             BonusButton bonusButton = Instantiate(_bonusButtonPrefab, transform).GetComponent<BonusButton>();
             HeroBonus heroBonus = GetHeroBonus(heroPrefab);
             // The level is read here, but only the HeroBonus itself is passed to the button.
