@@ -101,13 +101,13 @@ public class WinMenuTests
     [InlineData(350f, GameMode.Free, 3, 600)]
     public void StarsAndScoreFollowTimeBandsBestStarsKept(float time, GameMode mode, int stars, int score)
     {
-        (HeroScene.Profile.GameMode, Result.StarsCount) = (mode, 2);
+        (HeroScene.Profile.GameMode, Result.StarsCount, Result.Score) = (mode, 2, 100);
         Host.RunFrames(1, time);
 
         Assert.Equal(stars, LevelResultCalculator.CalculateStarsCount());
         _win.Show();
         Assert.Equal((stars, "Your score: " + score), (_stars.Count(s => s.gameObject.activeSelf), _t[3].text));
-        Assert.Equal((System.Math.Max(2, stars), score), (Result.StarsCount, Result.Score));
+        Assert.Equal((System.Math.Max(2, stars), System.Math.Max(100, score)), (Result.StarsCount, Result.Score));
     }
 
     [Fact]

@@ -150,9 +150,10 @@ namespace Level
             _starText3.SetText("+ " + _t3.ToString(), true);
 
             // The profile is mutated in place; the SetActiveProfile call at the end of the method
-            // is what persists the change.
-            SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
-                .GetLevelResult(SceneManager.GetActiveScene().name).Score = _score;
+            // is what persists the change. Like stars, the stored score only ever rises.
+            LevelResult bestResult = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
+                .GetLevelResult(SceneManager.GetActiveScene().name);
+            bestResult.Score = System.Math.Max(bestResult.Score, _score);
 
             int gold = ResourceMarket.GetResourceInGame("Gold");
 
