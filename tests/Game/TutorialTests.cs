@@ -92,6 +92,15 @@ public class TutorialTests
         Assert.Equal((false, "Hide 0"), (_window.activeSelf, _events.Last()));
     }
 
+    [Fact]
+    public void ANewStepHidesTheShownOneWhoseTriggersAndTimerThenLeaveItAlone()
+    {
+        Build(Step(Position.Right, close: Asset<TutorialTrigger>("Close", "_tutorialIndex", 7), tags: new TagCollection("Whithie")), Step(Position.Top, "no_heroes"));
+        EventManager.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Show, 7));
+        Host.RunFrames(501);
+        Assert.Equal((true, "Show 0,Hide 0,Show 1,Show 7"), (_window.activeSelf, string.Join(",", _events)));
+    }
+
     [Theory]
     [InlineData(Position.Right, false)]
     [InlineData(Position.Top, true)]

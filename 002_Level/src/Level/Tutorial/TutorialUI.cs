@@ -269,6 +269,8 @@ namespace Level.Tutorial
                 return;
             }
 
+            // A tutorial still shown is hidden first, with its close triggers and its Hide event.
+            HideTutorial();
             HideContent();
 
             Tooltip.Instance.Hide();
@@ -518,9 +520,9 @@ namespace Level.Tutorial
                         _arrowsByObjects.Add(_levelObjects[i], i);
                     }
                 }
-                // Closes whatever tutorial is current after 10 seconds, even if no arrow was
+                // Closes this tutorial after 10 seconds if it is still shown, even if no arrow was
                 // cleared.
-                StartCoroutine(HideTutorialAfterTime(10));
+                StartCoroutine(HideTutorialAfterTime(10, tutorial));
             }
             else if (tutorial.TagCollection.Contains("Kelt_Base_Point".Yield()))
             {
@@ -594,10 +596,13 @@ namespace Level.Tutorial
             SceneSingleton<EventManager>.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Show, j));
         }
 
-        IEnumerator HideTutorialAfterTime(float time)
+        IEnumerator HideTutorialAfterTime(float time, Tutorial tutorial)
         {
             yield return new WaitForSeconds(time);
-            HideTutorial();
+            if (_currentTutorial == tutorial)
+            {
+                HideTutorial();
+            }
         }
 
         private void OnTriggerEvent(TriggerHandlerEvent triggerHandlerEvent)
