@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Producer.ObjectProducer;
 using Belmera.Game.LevelObject.Components.Runner;
 using Belmera.Game.LevelObject.Components.Work;
 using Belmera.Game.LevelObject.Components.Worker;
@@ -62,6 +63,13 @@ public class WorkProgressTests
         Host.SetMouse(Vector3.zero);
         Host.RunFrames(1);
         Assert.False(_drawer.activeSelf);
+
+        var mill = Add<LevelObject>(Inactive("Mill", -3f, 1f), "_currentStateName", "Grind");
+        mill.gameObject.AddComponent<BoxCollider2D>();
+        Active(Add<ObjectProducerComponent>(mill.gameObject, "_productionTime", 10f, "_producingStates", Set(new LevelObjectStatesList(), "_states", new List<string> { "Grind" })));
+        Host.SetMouse(Camera.main.WorldToScreenPoint(mill.transform.position));
+        Host.RunFrames(1);
+        Assert.True(_drawer.activeSelf && Vector3.Distance(Camera.main.WorldToScreenPoint(new Vector3(-3f, 0.6f)), _drawer.transform.position) < 0.01f);
     }
 
     [Theory]

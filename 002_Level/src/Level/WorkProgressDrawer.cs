@@ -141,13 +141,13 @@ namespace Level
 			_bar.fillAmount = 0;
 			gameObject.SetActive(true);
 			_currentLevelObject = levelObject;
-			// Placement always uses the WorkComponent work point, so an object with only a
-			// producer component throws here.
-			NavGraphPoint point = levelObject.GetComponent<WorkComponent>().GetWorkpoint();
-			Debug.Log(point.transform.position);
+			// Placement uses the WorkComponent work point; an object with only a producer
+			// component has none, and the bar goes under the object itself.
+			WorkComponent workComponent = levelObject.GetComponent<WorkComponent>();
+			Vector3 point = workComponent != null ? workComponent.GetWorkpoint().Position : levelObject.transform.position;
+			Debug.Log(point);
 			transform.position =
-				Camera.main.WorldToScreenPoint(point.transform.position +
-				                               new Vector3(point.Center.x, point.Center.y) + Vector3.down * 0.4f);
+				Camera.main.WorldToScreenPoint(point + Vector3.down * 0.4f);
 			RectTransform rt = this.transform as RectTransform;
 			RectTransform pRt = this.transform.parent.transform as RectTransform;
 			Vector3 pos = rt.localPosition;
