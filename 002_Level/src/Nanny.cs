@@ -82,27 +82,35 @@ public class Nanny : MonoBehaviour
         {
             int randomIndex = Random.Range(0, heroesList.Count);
             // The 0.58-second wait lines the porridge spawn up with the throw animation.
-            StartCoroutine(WaitShootAnimationNanny(randomIndex, 0.58f));
+            StartCoroutine(WaitShootAnimationNanny(heroesList[randomIndex], 0.58f));
         }
     }
 
     /// <summary>
-    /// The hero is picked by index, so the list has to stay unchanged until the shot lands.
+    /// The hero is picked when the shot is made, so a later change of the list does not move the
+    /// shot; a hero destroyed before the throw or the hit is not hit.
     /// </summary>
-    private IEnumerator WaitShootAnimationNanny(int randomIndex, float duration)
+    private IEnumerator WaitShootAnimationNanny(Porridge hero, float duration)
     {
         yield return new WaitForSeconds(duration);
+        if (hero == null)
+        {
+            yield break;
+        }
         GameObject porridge = Instantiate(porridgePrefab, new Vector3(2.33f, 1.57f, 0), Quaternion.identity);
         Sequence sequence = DOTween.Sequence();
         // A single jump two units high, arriving just as ShotTarget's wait ends.
-        sequence.Append(porridge.transform.DOJump(heroesList[randomIndex].transform.position, 2, 1, flyPorridgeDuration));
-        StartCoroutine(ShotTarget(porridge, sequence, randomIndex));
+        sequence.Append(porridge.transform.DOJump(hero.transform.position, 2, 1, flyPorridgeDuration));
+        StartCoroutine(ShotTarget(porridge, sequence, hero));
     }
 
-    private IEnumerator ShotTarget(GameObject porridge, Sequence sequence, int randomIndex)
+    private IEnumerator ShotTarget(GameObject porridge, Sequence sequence, Porridge hero)
     {
         yield return new WaitForSeconds(flyPorridgeDuration);
-        heroesList[randomIndex].SelectStatePorridge();
+        if (hero != null)
+        {
+            hero.SelectStatePorridge();
+        }
         Destroy(porridge);
     }
 

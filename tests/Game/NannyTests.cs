@@ -79,6 +79,18 @@ public class NannyTests
     }
 
     [Fact]
+    public void AHeroGoneBeforeTheThrowIsNotHit()
+    {
+        var robin = Hero("Robin");
+        Host.RunFrames(1);
+        _nanny.CurrentStateName = "Choose 1";
+        _nanny.CurrentStateName = "Shoot 1";
+        Object.Destroy(robin.gameObject);
+        Host.RunFrames(60);
+        Assert.Equal(0, Flying());
+    }
+
+    [Fact]
     public void LeversSelectPhasesAndStatesKeepTheirDigits()
     {
         var door = Active(Add<LevelObject>(Inactive("Door"), "_currentStateName", "Shut7"));
