@@ -20,8 +20,9 @@ public class BatteringRam : MonoBehaviour
 
     private void OnEnable()
     {
-        // Rebuilt on every enable, so a re-enabled ram starts again from the first waypoint. An
-        // empty list throws at the first waypoint.
+        // Rebuilt on every enable from the waypoints not yet used up (destroyed), so a re-enabled
+        // ram goes on from the first one left; with none left, none is shown.
+        waypoints.RemoveAll(obj => obj == null);
         waypointsQueue = new Queue<GameObject>();
         levelObject = GetComponent<LevelObject>();
         foreach (var obj in waypoints)
@@ -29,7 +30,10 @@ public class BatteringRam : MonoBehaviour
             waypointsQueue.Enqueue(obj);
             obj.SetActive(false);
         }
-        waypoints[0].SetActive(true);
+        if (waypoints.Count > 0)
+        {
+            waypoints[0].SetActive(true);
+        }
 
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }

@@ -135,7 +135,7 @@ namespace Tests.Game
             var run = Job("RunFinished");
             var ram = Thing("Ram", "Idle", State("Idle", run), State("RunFinished"), State("Ready"));
             var points = new List<GameObject> { new GameObject("W1"), new GameObject("W2") };
-            Add<BatteringRam>(ram.gameObject, "waypoints", points);
+            Add<BatteringRam>(ram.gameObject, "waypoints", points.ToList());
             var alarm = Thing("Alarm", "Quiet", State("Quiet"));
             Add<RobinCancelTask>(alarm.gameObject, "statesForCancelTask", new List<string> { "Ring" }, "targetObject", ram.gameObject);
             Active(ram);
@@ -156,11 +156,17 @@ namespace Tests.Game
             Host.RunFrames(50);
             Assert.True(points[0] == null && points[1].activeSelf);
             Assert.Equal("Idle", ram.CurrentStateName);
+            ram.gameObject.SetActive(false);
+            ram.gameObject.SetActive(true);
 
             Queue(ram, run);
             Host.RunFrames(20);
             Assert.True(points[1] == null);
             Assert.Equal("Ready", ram.CurrentStateName);
+            ram.gameObject.SetActive(false);
+            using var logged = new Tests.Support.LoggedErrors();
+            ram.gameObject.SetActive(true);
+            Assert.Empty(logged.Messages);
         }
 
         [Fact]
