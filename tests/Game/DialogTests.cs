@@ -52,7 +52,7 @@ public class DialogTests
         var level2 = Active(Add<LevelButton>(Inactive("level_2"), "levelScene", Set(new SceneField(), "_sceneName", "level_2"), "_activeAfterLevel", "level_1"));
         var map = Add<Map.Map>(Inactive("Map"), "_levelButtons", new List<LevelButton> { level2 });
         _buttons = Many(2, () => new GameObject("Button").AddComponent<Button>()).Append(level2.GetComponent<Button>()).ToArray();
-        _ui = Active(Add<DialogsMapUI>(Inactive("Dialogs"), "dialogConfigs", new List<DialogConfig> { _after, _before }, "_dialogImages", _heroes.ToList(),
+        _ui = Active(Add<DialogsMapUI>(Inactive("Dialogs"), "dialogConfigs", new List<DialogConfig> { Asset<DialogConfig>("Unset"), _after, _before }, "_dialogImages", _heroes.ToList(),
             "uiCanvas", _canvas, "map", map, "back1", prefabs.transform.GetChild(1).gameObject, "prevButton", _buttons[0], "nextButton", _buttons[1],
             "_window", _window, "textPrefab", line, "parentText", _lines));
         Active(Set(map, "_dialogs", _ui));

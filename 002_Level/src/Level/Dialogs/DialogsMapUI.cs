@@ -169,8 +169,12 @@ namespace Level.Dialogs
                         {
                             // Before-level dialogs need the previous level complete. Level 1
                             // checks "heist_1" instead of "level_0"; for example LevelNum "5"
-                            // checks "level_4". Convert.ToInt32 throws on a non-numeric LevelNum,
-                            // and this runs before the empty check below.
+                            // checks "level_4". Convert.ToInt32 throws on a non-numeric LevelNum;
+                            // an empty one is left to the empty check below.
+                            if (string.IsNullOrEmpty(dialogConfig.LevelNum))
+                            {
+                                break;
+                            }
                             int num = System.Convert.ToInt32(dialogConfig.LevelNum) - 1;
                             string key = ((num != 0) ? ("level_" + num) : "heist_1");
                             flag = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(key).Complete;
