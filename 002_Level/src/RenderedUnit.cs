@@ -41,7 +41,7 @@ public class RenderedUnit : MonoBehaviour, IAnimatorProvider
     private void Awake()
     {
         // Setup waits for scene load; ForceInit allows earlier setup, and isInited keeps it from
-        // running twice through ForceInit.
+        // running twice.
         SceneLoader.LoadCompleteHandler += SceneLoaded;
     }
 
@@ -53,6 +53,7 @@ public class RenderedUnit : MonoBehaviour, IAnimatorProvider
 
     private void SceneLoaded()
     {
+        if (isInited) return;
         Debug.LogError("Scene loaded!");
 
         sprite.color = Color.white;

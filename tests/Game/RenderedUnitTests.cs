@@ -71,7 +71,9 @@ namespace Tests.Game
             System.Action<Animator> onComplete = completed.Add;
             RenderedUnit.RenderUnitCompleteHandler += onComplete;
             switcher.SwitchScene("Level");
-            Host.RunFrames(4);
+            Host.RunFrames(1);
+            _knight.ForceInit();
+            Host.RunFrames(3);
             RenderedUnit.RenderUnitCompleteHandler -= onComplete;
 
             Assert.Equal(new[] { _knight.Animator3D, _peasant.Animator3D }, completed);
