@@ -51,7 +51,9 @@ public class Stated3DObjectsGroup : MonoBehaviour
         }
     }
 
-    private void OnDisable()
+    // Released only at destroy: Start does not run again to listen anew after a disable, and a
+    // hidden group so stays in step for when it shows again.
+    private void OnDestroy()
     {
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(TriggeredEvent);
     }

@@ -96,6 +96,10 @@ namespace Tests.Game
             _knight.GetComponent<LevelObject>().CurrentStateName = "Fight";
             Assert.Equal(new[] { true, false }, tools.Select(t => t.activeSelf));
             Assert.Equal("fight", _knight.Animator3D.LastPlayedState);
+            _knight.Animator3D.gameObject.SetActive(false);
+            _knight.Animator3D.gameObject.SetActive(true);
+            _knight.GetComponent<LevelObject>().CurrentStateName = "Idle";
+            Assert.Equal(new[] { false, true }, tools.Select(t => t.activeSelf));
         }
     }
 }
