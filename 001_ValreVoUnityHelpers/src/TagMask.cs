@@ -69,7 +69,7 @@ namespace ValreVo.UnityHelpers
             {
                 return true;
             }
-            else if (a.tags.Length == b.tags.Length)
+            else if (a.mask == b.mask && a.tags.Length == b.tags.Length)
             {
                 // Tag order matters: ("A", "B") differs from ("B", "A").
                 for (int i = 0; i < a.tags.Length; i++)

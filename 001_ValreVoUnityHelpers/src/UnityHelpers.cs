@@ -124,8 +124,9 @@ namespace ValreVo.UnityHelpers
           var dot = Vector3.Dot(b.normalized, perp);
 
           // Acos gives 0 to 180 degrees; the sign says which side of a b lies, relative to normal.
-          // Zero dot returns a positive angle because Mathf.Sign(0) is 1.
-          return Mathf.Acos(Vector3.Dot(a.normalized, b.normalized)) * Mathf.Rad2Deg * Mathf.Sign(dot);
+          // Zero dot returns a positive angle because Mathf.Sign(0) is 1. The cosine is clamped,
+          // since rounding can carry it just past 1 for parallel vectors.
+          return Mathf.Acos(Mathf.Clamp(Vector3.Dot(a.normalized, b.normalized), -1f, 1f)) * Mathf.Rad2Deg * Mathf.Sign(dot);
       }
 
       public static Vector3 ClampByHalfRange(this Vector3 value, Vector3 halfRange)

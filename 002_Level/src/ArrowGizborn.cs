@@ -6,10 +6,12 @@ public class ArrowGizborn : MonoBehaviour
     [SerializeField] private float timeLive;
 
     /// <summary>
-    /// Scale is set after starting the coroutine; both apply before the next frame is drawn.
+    /// Scale is set after starting the coroutine; both apply before the next frame is drawn. An
+    /// animation still running is stopped first, so it cannot hide the arrow early.
     /// </summary>
     public void StartAnimation()
     {
+        StopAllCoroutines();
         StartCoroutine(AnimationArrow());
         transform.localScale = new Vector3(2, 2, 2);
     }

@@ -23,8 +23,12 @@ public class DelayComponentPro : MonoBehaviour
     {
         levelObject = GetComponent<LevelObject>();
 
-        // Subscribed in Awake but removed in OnDisable, so re-enabling the object does not listen
-        // again.
+        // Subscribed in Awake, and again on each enable, since OnDisable removes it.
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+    }
+
+    private void OnEnable()
+    {
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
     

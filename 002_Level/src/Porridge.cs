@@ -117,5 +117,6 @@ public class Porridge : MonoBehaviour
     {
         countSpawnHeroes = 0;
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelState);
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<TaskInQueueEvent>(OnTaskEvent);
     }
 }

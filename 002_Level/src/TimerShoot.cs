@@ -70,7 +70,7 @@ public class TimerShoot : MonoBehaviour
             UpdateText();
             // Also stops when the object has reached a deactivating state, though this is checked
             // only on a step.
-            if (workTime == 0 || statesDeactivateAim.Contains(levelObject.CurrentStateName))
+            if (workTime <= 0 || statesDeactivateAim.Contains(levelObject.CurrentStateName))
             {
                 aim.SetActive(false);
                 countdown = false;

@@ -100,11 +100,13 @@ namespace Tests.Helpers
         }
 
         [Theory]
-        [InlineData(0, 1, 90)]
-        [InlineData(0, -1, -90)]
-        public void SignedAngleTakesItsSignFromTheNormal(float x, float y, float expected)
+        [InlineData(0, 0, 1, 90)]
+        [InlineData(0, 0, -1, -90)]
+        [InlineData(4, 1, 4, 0)]
+        [InlineData(4, -1, -4, 180)]
+        public void SignedAngleTakesItsSignFromTheNormal(float ay, float x, float y, float expected)
         {
-            Assert.Equal(expected, UnityHelpers.SignedAngle(Vector3.right, new Vector3(x, y, 0), Vector3.forward), 3);
+            Assert.Equal(expected, UnityHelpers.SignedAngle(new Vector3(1, ay, 0), new Vector3(x, y, 0), Vector3.forward), 3);
         }
 
         [Fact]
