@@ -51,8 +51,8 @@ public class Stated3DObjectsGroup : MonoBehaviour
         }
     }
 
-    // Released only at destroy: Start does not run again to listen anew after a disable, and a
-    // hidden group so stays in step for when it shows again.
+    // Released only at destroy: Start, which listens, does not run again after a disable, and a
+    // hidden group stays in step for when it shows again.
     private void OnDestroy()
     {
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(TriggeredEvent);
