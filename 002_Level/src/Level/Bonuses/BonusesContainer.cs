@@ -20,13 +20,13 @@ namespace Level.Bonuses
         /// </summary>
         public void ShowBonus(GameObject heroPrefab)
         {
+            HeroBonus heroBonus = GetHeroBonus(heroPrefab);
             // A hero with no bonus set up here gets no button.
-            if (GetHeroBonus(heroPrefab) == null)
+            if (heroBonus == null)
             {
                 return;
             }
             BonusButton bonusButton = Instantiate(_bonusButtonPrefab, transform).GetComponent<BonusButton>();
-            HeroBonus heroBonus = GetHeroBonus(heroPrefab);
             // The level is read here, but only the HeroBonus itself is passed to the button.
             int bonuslevel = GetHeroBonusLevel(heroPrefab);        
             bonusButton.Init(heroBonus);
