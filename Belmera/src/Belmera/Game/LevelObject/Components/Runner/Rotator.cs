@@ -12,11 +12,11 @@ namespace Belmera.Game.LevelObject.Components.Runner
     {
         private RunnerComponent _runner;
         private LevelObject _levelObject;
-        private Quaternion _standing;
+        private Quaternion _standingRotation;
 
         private void Start()
         {
-            _standing = transform.rotation;
+            _standingRotation = transform.rotation;
             SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         }
 
@@ -48,7 +48,7 @@ namespace Belmera.Game.LevelObject.Components.Runner
             if (levelObjectEvent.Target == _levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged
                 && (_runner == null || !_runner.Running))
             {
-                transform.rotation = _standing;
+                transform.rotation = _standingRotation;
             }
         }
     }
