@@ -28,9 +28,8 @@ public class BonusUpgradeResourceIndicator : MonoBehaviour
 
     public void UpdateResource()
     {
-        int value = 0;
         // Stored as a float, and the cast to int drops any fraction.
-        value = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount(resource.name);
+        int value = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount(resource.name);
         text.text = value.ToString();
     }
 }

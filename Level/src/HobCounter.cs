@@ -24,8 +24,7 @@ public class HobCounter : MonoBehaviour
     }
     private void UpdateResources()
     {
-        var resourceCount = 0;
-        resourceCount = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourcesCount(resource.name);
+        var resourceCount = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourcesCount(resource.name);
         text.SetText(resourceCount.ToString() + postfix); 
     }
 
