@@ -71,7 +71,7 @@ public class AchievementCounter : MonoBehaviour
         CompleteAchievement(Achievements.UI_achieve_noblecauses);
     }
 
-    private void OnLevelEvent(LevelEvent obj)
+    private void OnLevelEvent(LevelEvent levelEvent)
     {
         // Every level number falls to the default branch, so level events do nothing.
         switch (levelConfig.LevelNum)
@@ -143,15 +143,15 @@ public class AchievementCounter : MonoBehaviour
         }
     }
 
-    void OnTaskEvent(TaskInQueueEvent obj)
+    void OnTaskEvent(TaskInQueueEvent taskEvent)
     {
-        if (obj.EventSubtype != TaskManagerEventType.TaskCompleted)
+        if (taskEvent.EventSubtype != TaskManagerEventType.TaskCompleted)
             return;
-        if (obj.Target.Task == repairHiddenBridgeTask) CompleteAchievement(Achievements.UI_achieve_epic1);
+        if (taskEvent.Target.Task == repairHiddenBridgeTask) CompleteAchievement(Achievements.UI_achieve_epic1);
 
         // The nanny counter only grows on level "16"; the achievement fires on its third
         // increment.
-        if (obj.Target.Task == unspellNannyTask && ((CountryHeroesLevelConfig) SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig)
+        if (taskEvent.Target.Task == unspellNannyTask && ((CountryHeroesLevelConfig) SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig)
             .LevelNum == "16")
         {
             profile = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
@@ -161,14 +161,14 @@ public class AchievementCounter : MonoBehaviour
                 CompleteAchievement(Achievements.UI_achieve_epic2);
         }
 
-        if (obj.Target.Task == repairShipTask) CompleteAchievement(Achievements.UI_achieve_epic3);
+        if (taskEvent.Target.Task == repairShipTask) CompleteAchievement(Achievements.UI_achieve_epic3);
 
-        if (obj.Target.Task == takeBottleTask) CompleteAchievement(Achievements.UI_achieve_epic4);
+        if (taskEvent.Target.Task == takeBottleTask) CompleteAchievement(Achievements.UI_achieve_epic4);
 
-        if (obj.Target.Task == collectMagicWaterTask) CompleteAchievement(Achievements.UI_achieve_epic5);
+        if (taskEvent.Target.Task == collectMagicWaterTask) CompleteAchievement(Achievements.UI_achieve_epic5);
 
         // The Gizborn counter only grows on level "37" and fires at exactly 10.
-        if (obj.Target.Task == winGizbornTask && ((CountryHeroesLevelConfig) SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig)
+        if (taskEvent.Target.Task == winGizbornTask && ((CountryHeroesLevelConfig) SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig)
             .LevelNum == "37")
         {
             profile = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
@@ -178,7 +178,7 @@ public class AchievementCounter : MonoBehaviour
                 CompleteAchievement(Achievements.UI_achieve_epic6);
         }
 
-        if (obj.Target.Task == banishSheriffTask) CompleteAchievement(Achievements.UI_achieve_epic7);
+        if (taskEvent.Target.Task == banishSheriffTask) CompleteAchievement(Achievements.UI_achieve_epic7);
     }
 
     void CompleteAchievement(Achievements achieve)

@@ -42,13 +42,13 @@ public class AchievementPopupWindow : MonoBehaviour
         }
     }
 
-    void OnAchievementCompleted(Achievements obj)
+    void OnAchievementCompleted(Achievements achievement)
     {
         msgText.SetText(Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Localization.LocalizationManager>
-            .Instance.GetString(obj.ToString()));
+            .Instance.GetString(achievement.ToString()));
         // Enum values start at 1, so value n uses sprites[n-1]; a value above the array length
         // throws.
-        icon.sprite = sprites[(int) obj - 1];
+        icon.sprite = sprites[(int) achievement - 1];
 
         // A new achievement restarts the slide, overriding a popup still showing.
         StopAllCoroutines();

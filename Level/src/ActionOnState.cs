@@ -16,9 +16,9 @@ public class ActionOnState : TriggeredLevelObject
     [SerializeField]
     private string targetState;
 
-    protected override void TriggeredEvent(LevelObjectEvent obj)
+    protected override void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
-        base.TriggeredEvent(obj);
+        base.TriggeredEvent(levelObjectEvent);
         if (levelObject.CurrentStateName == targetState)
         {
             StartCoroutine(DoAction());

@@ -19,9 +19,9 @@ public class AssignTask : TriggeredLevelObject
     /// <summary>
     /// Does not call the base method, which is empty.
     /// </summary>
-    protected override void TriggeredEvent(LevelObjectEvent obj)
+    protected override void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target.CurrentStateName == targetState)
+        if (levelObjectEvent.Target.CurrentStateName == targetState)
             SceneSingleton<TaskManager>.Instance.AddTask(taskInitiator, task);
     }
 }

@@ -22,13 +22,13 @@ public class BatteringRam : MonoBehaviour
     {
         // Rebuilt on every enable from the waypoints not yet used up (destroyed), so a re-enabled
         // ram goes on from the first one left; with none left, none is shown.
-        waypoints.RemoveAll(obj => obj == null);
+        waypoints.RemoveAll(waypoint => waypoint == null);
         waypointsQueue = new Queue<GameObject>();
         levelObject = GetComponent<LevelObject>();
-        foreach (var obj in waypoints)
+        foreach (var waypoint in waypoints)
         {
-            waypointsQueue.Enqueue(obj);
-            obj.SetActive(false);
+            waypointsQueue.Enqueue(waypoint);
+            waypoint.SetActive(false);
         }
         if (waypoints.Count > 0)
         {
@@ -37,11 +37,11 @@ public class BatteringRam : MonoBehaviour
 
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         // Advances only when this object is triggered while in "RunFinished".
-        if (obj.Target == levelObject
-            && obj.EventSubtype == LevelObjectEventType.Triggered
+        if (levelObjectEvent.Target == levelObject
+            && levelObjectEvent.EventSubtype == LevelObjectEventType.Triggered
             && levelObject.CurrentStateName == "RunFinished")
         {
             Destroy(waypointsQueue.Dequeue());

@@ -29,42 +29,42 @@ public class BonusParticles : MonoBehaviour
         workerComponent = GetComponent<WorkerComponent>();
     }
 
-    private void OnWorkerEvent(WorkerComponentEvent obj)
+    private void OnWorkerEvent(WorkerComponentEvent workerComponentEvent)
     {
 
         // Events are global, so anything not aimed at this worker is ignored.
-        if (obj.Target != workerComponent)
+        if (workerComponentEvent.Target != workerComponent)
         {
             return;
         }
 
-        if (isWorkBonus && obj.EventSubtype == WorkerComponentEventType.TaskExecution)
+        if (isWorkBonus && workerComponentEvent.EventSubtype == WorkerComponentEventType.TaskExecution)
         {
             johnParticles.SetActive(true);
         }
-        if (obj.EventSubtype == WorkerComponentEventType.TaskCompleted)
+        if (workerComponentEvent.EventSubtype == WorkerComponentEventType.TaskCompleted)
         {
             // Completing a task hides the particles even while the bonus is active; they return at
             // the next task execution.
             johnParticles.SetActive(false);
         }
     }
-    private void OnBonusEvent(Level.Bonuses.BonusButtonEvent obj)
+    private void OnBonusEvent(Level.Bonuses.BonusButtonEvent bonusButtonEvent)
     {
         // Heroes are matched by a substring of the button object's name, so renaming those objects
         // breaks the match.
-        if (obj.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusActivated
-            && obj.Target.name.Contains("Robin"))
+        if (bonusButtonEvent.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusActivated
+            && bonusButtonEvent.Target.name.Contains("Robin"))
         {
             robinParticles.SetActive(true);
         }
-        if (obj.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusDeactivated
-            && obj.Target.name.Contains("Robin"))
+        if (bonusButtonEvent.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusDeactivated
+            && bonusButtonEvent.Target.name.Contains("Robin"))
         {
             robinParticles.SetActive(false);
         }
-        if (obj.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusActivated
-            && obj.Target.name.Contains("John"))
+        if (bonusButtonEvent.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusActivated
+            && bonusButtonEvent.Target.name.Contains("John"))
         {
             isWorkBonus = true;
 
@@ -76,8 +76,8 @@ public class BonusParticles : MonoBehaviour
                 johnParticles.SetActive(true);
             }
         }
-        if (obj.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusDeactivated
-            && obj.Target.name.Contains("John"))
+        if (bonusButtonEvent.EventSubtype == Level.Bonuses.BonusButtonEventType.BonusDeactivated
+            && bonusButtonEvent.Target.name.Contains("John"))
         {
             isWorkBonus = false;
             johnParticles.SetActive(false);

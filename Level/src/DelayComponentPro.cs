@@ -32,9 +32,9 @@ public class DelayComponentPro : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
     
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.Triggered)
+        if (levelObjectEvent.Target == levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.Triggered)
         {
             // Only the first entry that matches the current state with a positive delay is used.
             for(int i = 0; i < stateDelays.Count; i++)

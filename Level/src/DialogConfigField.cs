@@ -21,7 +21,7 @@ public class DialogConfigField : MonoBehaviour, IPointerClickHandler
 		UnlockButton();
 	}
 
-    private void OnLevelUnlock(LevelUnlockEvent obj)
+    private void OnLevelUnlock(LevelUnlockEvent levelUnlockEvent)
     {
 		UnlockButton();
 	}

@@ -32,9 +32,9 @@ public class GeneratorsBonusParticles : MonoBehaviour
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<BonusEvent>(OnBonusEvent);
     }
 
-    private void OnBonusEvent(BonusEvent obj)
+    private void OnBonusEvent(BonusEvent bonusEvent)
     {
         // The subtype is read but not acted on yet.
-        var type = obj.EventSubtype;
+        var type = bonusEvent.EventSubtype;
     }
 }

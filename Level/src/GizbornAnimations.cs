@@ -29,9 +29,9 @@ public class GizbornAnimations : MonoBehaviour
         }
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged)
+        if (levelObjectEvent.Target == levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged)
         {
             // Every pair whose state matches plays its clip; if several match, the last one wins.
             foreach (var pair in pairs)

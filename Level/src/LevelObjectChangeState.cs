@@ -23,15 +23,15 @@ public class LevelObjectChangeState : MonoBehaviour
 		SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
 	{
 		// Each entry whose source states include the new state sets its own destination; several
 		// entries may fire from one change.
 		foreach (var setting in settings)
 		{
-			if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged &&
-				obj.Target == currentLevelObject &&
-				setting.statesNameSourceObject.Contains(obj.Target.CurrentStateName))
+			if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged &&
+				levelObjectEvent.Target == currentLevelObject &&
+				setting.statesNameSourceObject.Contains(levelObjectEvent.Target.CurrentStateName))
 			{
 				setting.destinationObject.GetComponent<LevelObject>().CurrentStateName = setting.stateNameDestinationObject;
 			}
