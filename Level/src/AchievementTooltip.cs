@@ -20,7 +20,7 @@ public class AchievementTooltip : SceneSingleton<AchievementTooltip>
     {
         gameObject.SetActive(false);
     }
-    public void Show(Achievements achievement, GameObject obj)
+    public void Show(Achievements achievement, GameObject target)
     {
         string text = string.Empty;
 
@@ -78,7 +78,7 @@ public class AchievementTooltip : SceneSingleton<AchievementTooltip>
 
         description.text = text;
         // Offset 1.5 units up and 1 right of the object in world space.
-        gameObject.transform.position = obj.transform.position + Vector3.up * 1.5f + Vector3.right;
+        gameObject.transform.position = target.transform.position + Vector3.up * 1.5f + Vector3.right;
         gameObject.SetActive(true);
 
     }

@@ -27,10 +27,10 @@ public class BonusManualActivator : MonoBehaviour
         yield return new WaitUntil(() => SceneSingleton<GameLevel>.Instance.Started);
 
         // Assumes a BonusesContainer is in the scene; otherwise the loop throws.
-        var tor = FindObjectOfType<Level.Bonuses.BonusesContainer>();
+        var bonusesContainer = FindObjectOfType<Level.Bonuses.BonusesContainer>();
         foreach(var hero in heroes)
         {
-            tor.ShowBonus(hero);
+            bonusesContainer.ShowBonus(hero);
         }
     }
 

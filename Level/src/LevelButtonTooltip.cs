@@ -21,7 +21,7 @@ public class LevelButtonTooltip : MonoBehaviour{
     
     private Coroutine _hideCoroutine;
     
-    internal void Show(CountryHeroesLevelConfig levelConfig, GameObject gameObject, string sceneName){
+    internal void Show(CountryHeroesLevelConfig levelConfig, GameObject button, string sceneName){
         this.gameObject.SetActive(true);
         // Cancels a pending delayed hide so moving from one button to another keeps the tooltip
         // open instead of closing it half a second later.
@@ -36,8 +36,8 @@ public class LevelButtonTooltip : MonoBehaviour{
         setting.text = LocalizationManager.Instance.GetString(levelConfig.SettingType.ToString());
 
         score.text = LocalizationManager.Instance.GetString("UI_your_score");
-        var progress = ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
-        var result = progress.GetLevelResult(sceneName);
+        var profile = ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
+        var result = profile.GetLevelResult(sceneName);
         score.text += " " + result.Score;
         
         devScore.text = LocalizationManager.Instance.GetString("UI_developer_score");
@@ -45,7 +45,7 @@ public class LevelButtonTooltip : MonoBehaviour{
         
         // Position is clamped to the parent before the per-level nudges, so those nudges can still
         // move it past the parent's edge.
-        CheckAreaTooltip(gameObject);
+        CheckAreaTooltip(button);
 
         // Levels "9" and "10" get a fixed sideways shift of 3 world units on top of the clamping;
         // the match is on the level number string.
@@ -78,8 +78,8 @@ public class LevelButtonTooltip : MonoBehaviour{
     /// wide tooltip centred at x = 950 inside a parent whose right edge is x = 1000 is shifted left
     /// by 50 px.
     /// </summary>
-    void CheckAreaTooltip(GameObject gameObject){
-        var objectScreenPos = Camera.main.WorldToScreenPoint(gameObject.transform.position + Vector3.up * 1.65f);
+    void CheckAreaTooltip(GameObject button){
+        var objectScreenPos = Camera.main.WorldToScreenPoint(button.transform.position + Vector3.up * 1.65f);
         var parentRect = transform.parent.GetComponent<RectTransform>().rect;
         var rectTransform = GetComponent<RectTransform>();
         var rect = rectTransform.rect;
