@@ -96,7 +96,7 @@ namespace Level.Dialogs
         private List<GameObject> textPrefabs;
         private Vector2 parentPosition;
         private List<DialogsSet> showedDialogSet;
-        private bool prev;
+        private bool movingForward;
         private GameObject background;
         private Color inactiveColor = new Color(0.7254902f, 0.70980394f, 0.7882353f);
         private Color activeColor = new Color(1f, 1f, 1f, 1f);
@@ -132,7 +132,7 @@ namespace Level.Dialogs
             SceneSingleton<EventManager>.Instance.AddEventListener<LevelUnlockEvent>(OnLevelUnlock);
         }
 
-        private void OnLevelUnlock(LevelUnlockEvent obj)
+        private void OnLevelUnlock(LevelUnlockEvent levelUnlockEvent)
         {
             // Rechecks after-level dialogs when a level unlocks, so a dialog can open straight
             // after completing a level without reloading the map.
@@ -158,11 +158,10 @@ namespace Level.Dialogs
             currentActivate = activate;
             foreach (DialogConfig dialogConfig in dialogConfigs)
             {
-                bool flag = false;
+                bool levelComplete = false;
                 // A saved count above zero marks an after-level dialog as already seen. Only
                 // CloseDialogWithView writes this flag.
-                bool flag2 = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount("dialog " + dialogConfig.LevelNum) > float.Epsilon;
-                bool flag3;
+                bool dialogSeen = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount("dialog " + dialogConfig.LevelNum) > float.Epsilon;
                 switch (activate)
                 {
                     case Activate.BEFORE_LEVEL:
@@ -175,19 +174,19 @@ namespace Level.Dialogs
                             {
                                 break;
                             }
-                            int num = System.Convert.ToInt32(dialogConfig.LevelNum) - 1;
-                            string key = ((num != 0) ? ("level_" + num) : "heist_1");
-                            flag = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(key).Complete;
+                            int previousLevel = System.Convert.ToInt32(dialogConfig.LevelNum) - 1;
+                            string key = ((previousLevel != 0) ? ("level_" + previousLevel) : "heist_1");
+                            levelComplete = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(key).Complete;
                             break;
                         }
                     case Activate.AFTER_LEVEL:
-                        flag = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_" + dialogConfig.LevelNum).Complete;
+                        levelComplete = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_" + dialogConfig.LevelNum).Complete;
                         break;
                 }
                 // Before-level dialogs must match the level selected on the map; after-level
                 // dialogs must not have been seen yet.
-                flag3 = ((activate != Activate.AFTER_LEVEL) ? (map.SelectedLevel == "level_" + dialogConfig.LevelNum) : (!flag2));
-                if (dialogConfig.Activate == activate && !string.IsNullOrEmpty(dialogConfig.LevelNum) && flag && flag3)
+                bool dialogApplies = ((activate != Activate.AFTER_LEVEL) ? (map.SelectedLevel == "level_" + dialogConfig.LevelNum) : (!dialogSeen));
+                if (dialogConfig.Activate == activate && !string.IsNullOrEmpty(dialogConfig.LevelNum) && levelComplete && dialogApplies)
                 {
                     currentDialogConfig = dialogConfig;
                     InitDialogSet(dialogConfig.DialogSet);
@@ -236,20 +235,18 @@ namespace Level.Dialogs
         private void InitBackground(DialogsSet dialogSet)
         {
             DialogsSet.Backs backs = dialogSet.Backgrounds;
-            DialogsSet.Backs backs2 = backs;
             // Only BACK_1 and BACK_2 are handled. Any other value leaves background as it was,
             // which is null on the first open.
-            if (backs2 == DialogsSet.Backs.BACK_1)
+            if (backs == DialogsSet.Backs.BACK_1)
             {
                 background = Object.Instantiate(back1);
             }
-            else if (backs2 == DialogsSet.Backs.BACK_2)
+            else if (backs == DialogsSet.Backs.BACK_2)
             {
                 background = Object.Instantiate(back2);
             }
             background.transform.position = Vector3.zero;
-            SpriteRenderer[] componentsInChildren = background.GetComponentsInChildren<SpriteRenderer>();
-            foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+            foreach (SpriteRenderer spriteRenderer in background.GetComponentsInChildren<SpriteRenderer>())
             {
                 // Moves the background sprites to the "UIParticles" sorting layer so they draw in
                 // that layer's order rather than their prefab's.
@@ -299,11 +296,11 @@ namespace Level.Dialogs
         {
             for (int i = 0; i < currentDialogSet.Dialogs.Count; i++)
             {
-                GameObject gameObject = Object.Instantiate(textPrefab, parentText);
+                GameObject textBlock = Object.Instantiate(textPrefab, parentText);
                 // Stacks the text blocks 300 units apart going down. Line i sits at -300*i, and
                 // each step scrolls the parent up by the same amount.
-                gameObject.GetComponent<RectTransform>().anchoredPosition = Vector3.zero - i * stepPosition3;
-                textPrefabs.Add(gameObject);
+                textBlock.GetComponent<RectTransform>().anchoredPosition = Vector3.zero - i * stepPosition3;
+                textPrefabs.Add(textBlock);
             }
             UpdateButtons();
             parentPosition = parentText.GetComponent<RectTransform>().anchoredPosition;
@@ -318,9 +315,9 @@ namespace Level.Dialogs
         public void ShowNextDialog()
         {
             indexDialog++;
-            // prev is true when moving forward. It picks which neighbour is dimmed or hidden, and
+            // movingForward picks which neighbour is dimmed or hidden, and
             // the text is only filled in on forward steps.
-            prev = true;
+            movingForward = true;
             if (indexDialog > 0)
             {
                 DeactivatePreviousHero();
@@ -332,7 +329,7 @@ namespace Level.Dialogs
         public void ShowPrevDialog()
         {
             indexDialog--;
-            prev = false;
+            movingForward = false;
             DeactivatePreviousHero();
             ActivateCurrentHero();
             UpdateButtons();
@@ -372,7 +369,7 @@ namespace Level.Dialogs
         {
             // Only after-level dialogs store the seen flag; before-level ones may show again every
             // time the level is selected.
-            if ((bool)currentDialogConfig && currentActivate == Activate.AFTER_LEVEL)
+            if (currentDialogConfig && currentActivate == Activate.AFTER_LEVEL)
             {
                 SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().SavePersistentResourceCount("dialog " + currentDialogConfig.LevelNum, 1f);
             }
@@ -393,13 +390,13 @@ namespace Level.Dialogs
             DestroyBackground();
             SceneSingleton<EventManager>.Instance.DispatchEvent(new DialogEvent(DialogEventType.Hide, indexDialogSet));
             // A before-level dialog hands over to the level only after it closes.
-            if ((bool)currentDialogConfig && currentDialogConfig.Activate == Activate.BEFORE_LEVEL)
+            if (currentDialogConfig && currentDialogConfig.Activate == Activate.BEFORE_LEVEL)
             {
                 map.PlayLevel();
             }
         }
 
-        private void SequenceAppend(GameObject gameObject, TextMeshProUGUI textName, TextMeshProUGUI textDialog, float value)
+        private void SequenceAppend(GameObject panel, TextMeshProUGUI textName, TextMeshProUGUI textDialog, float alpha)
         {
             // A sequence that has already run or ended takes no more tweens: it is killed, and the
             // fades are then appended to a new sequence. One made in this step collects them all.
@@ -408,81 +405,81 @@ namespace Level.Dialogs
                 sequenceText.Kill();
                 sequenceText = DOTween.Sequence();
             }
-            sequenceText.Append(gameObject.GetComponent<Image>().DOFade(value, 0.2f));
-            sequenceText.Append(textName.DOFade(value, 0.2f));
-            sequenceText.Append(textDialog.DOFade(value, 0.2f));
+            sequenceText.Append(panel.GetComponent<Image>().DOFade(alpha, 0.2f));
+            sequenceText.Append(textName.DOFade(alpha, 0.2f));
+            sequenceText.Append(textDialog.DOFade(alpha, 0.2f));
         }
 
-        private void ShowText(DialogMap dialog, GameObject gameObject, TextMeshProUGUI textName, TextMeshProUGUI textDialog)
+        private void ShowText(DialogMap dialog, GameObject panel, TextMeshProUGUI textName, TextMeshProUGUI textDialog)
         {
             // Backward steps reuse the text already set and only fade it back in.
-            if (prev)
+            if (movingForward)
             {
                 textDialog.text = SceneSingleton<Belmera.Common.Localization.LocalizationManager>.Instance.GetString(dialog.Text);
                 textName.text = SceneSingleton<Belmera.Common.Localization.LocalizationManager>.Instance.GetString(dialog.Hero.ToString());
             }
-            SequenceAppend(gameObject, textName, textDialog, 1f);
+            SequenceAppend(panel, textName, textDialog, 1f);
         }
 
-        private void HideOldText(GameObject gameObject, TextMeshProUGUI textName, TextMeshProUGUI textDialog)
+        private void HideOldText(GameObject panel, TextMeshProUGUI textName, TextMeshProUGUI textDialog)
         {
-            SequenceAppend(gameObject, textName, textDialog, 0f);
+            SequenceAppend(panel, textName, textDialog, 0f);
         }
 
-        private void LightenOldText(GameObject gameObject, TextMeshProUGUI textName, TextMeshProUGUI textDialog)
+        private void LightenOldText(GameObject panel, TextMeshProUGUI textName, TextMeshProUGUI textDialog)
         {
-            SequenceAppend(gameObject, textName, textDialog, 0.7f);
+            SequenceAppend(panel, textName, textDialog, 0.7f);
         }
 
         private void ActivateCurrentText(DialogMap dialog)
         {
-            DialogText component = textPrefabs[indexDialog].GetComponent<DialogText>();
+            DialogText currentText = textPrefabs[indexDialog].GetComponent<DialogText>();
             switch (dialog.HeroPos)
             {
                 case HeroPos.hero11:
                 case HeroPos.hero12:
-                    component.leftActive = true;
-                    component.rightActive = false;
-                    ShowText(dialog, component.Left, component.LeftTextName, component.LeftTextDialog);
+                    currentText.leftActive = true;
+                    currentText.rightActive = false;
+                    ShowText(dialog, currentText.Left, currentText.LeftTextName, currentText.LeftTextDialog);
                     break;
                 case HeroPos.hero21:
                 case HeroPos.hero22:
-                    component.leftActive = false;
-                    component.rightActive = true;
-                    ShowText(dialog, component.Right, component.RightTextName, component.RightTextDialog);
+                    currentText.leftActive = false;
+                    currentText.rightActive = true;
+                    ShowText(dialog, currentText.Right, currentText.RightTextName, currentText.RightTextDialog);
                     break;
             }
-            int num = indexDialog - 1;
-            if (num >= 0)
+            int previousIndex = indexDialog - 1;
+            if (previousIndex >= 0)
             {
-                DialogText component2 = textPrefabs[num].GetComponent<DialogText>();
-                if (component2.leftActive)
+                DialogText previousText = textPrefabs[previousIndex].GetComponent<DialogText>();
+                if (previousText.leftActive)
                 {
-                    LightenOldText(component2.Left, component2.LeftTextName, component2.LeftTextDialog);
+                    LightenOldText(previousText.Left, previousText.LeftTextName, previousText.LeftTextDialog);
                 }
                 else
                 {
-                    LightenOldText(component2.Right, component2.RightTextName, component2.RightTextDialog);
+                    LightenOldText(previousText.Right, previousText.RightTextName, previousText.RightTextDialog);
                 }
             }
             // Going forward hides the line two back; going back hides the line one ahead. The line
             // just before the current one is always kept at 0.7 alpha.
-            int num2 = (prev ? (indexDialog - 2) : (indexDialog + 1));
-            if (num2 >= 0)
+            int hiddenIndex = (movingForward ? (indexDialog - 2) : (indexDialog + 1));
+            if (hiddenIndex >= 0)
             {
-                DialogText component3 = textPrefabs[num2].GetComponent<DialogText>();
-                if (component3.leftActive)
+                DialogText hiddenText = textPrefabs[hiddenIndex].GetComponent<DialogText>();
+                if (hiddenText.leftActive)
                 {
-                    HideOldText(component3.Left, component3.LeftTextName, component3.LeftTextDialog);
+                    HideOldText(hiddenText.Left, hiddenText.LeftTextName, hiddenText.LeftTextDialog);
                 }
                 else
                 {
-                    HideOldText(component3.Right, component3.RightTextName, component3.RightTextDialog);
+                    HideOldText(hiddenText.Right, hiddenText.RightTextName, hiddenText.RightTextDialog);
                 }
             }
         }
 
-        private void SequenceAppend(Image image, Color color, Transform transform, Vector3 vector)
+        private void SequenceAppend(Image image, Color color, Transform transform, Vector3 scale)
         {
             if (!sequenceColorHero.IsActive() || sequenceColorHero.Elapsed() > 0f)
             {
@@ -495,7 +492,7 @@ namespace Level.Dialogs
                 sequenceScaleHero.Kill();
                 sequenceScaleHero = DOTween.Sequence();
             }
-            sequenceScaleHero.Append(transform.DOScale(vector, 0.5f));
+            sequenceScaleHero.Append(transform.DOScale(scale, 0.5f));
         }
 
         private void ActivateCurrentHero()
@@ -509,7 +506,7 @@ namespace Level.Dialogs
             sequenceScaleHero = DOTween.Sequence();
             // Scroll target is the start offset plus 300 per shown line. For example, line 2 moves
             // to -2700 + 900 = -1800.
-            DOTween.Sequence().Append(parentText.GetComponent<RectTransform>().DOAnchorPosY((parentPosition + (float)(indexDialog + 1) * stepPosition2).y, 0.5f).SetEase(Ease.InFlash));
+            DOTween.Sequence().Append(parentText.GetComponent<RectTransform>().DOAnchorPosY((parentPosition + (indexDialog + 1) * stepPosition2).y, 0.5f).SetEase(Ease.InFlash));
             DialogMap dialogMap = currentDialogSet.Dialogs[indexDialog];
             _dialogImages[(int)dialogMap.HeroPos].sprite = dialogMap.EmotionImage;
             SequenceAppend(_dialogImages[(int)dialogMap.HeroPos], activeColor, _dialogImages[(int)dialogMap.HeroPos].gameObject.transform, activeScale);
@@ -520,7 +517,7 @@ namespace Level.Dialogs
         {
             // The hero to dim is the one on the line just left: one back when going forward, one
             // ahead when going back.
-            int index = (prev ? (indexDialog - 1) : (indexDialog + 1));
+            int index = (movingForward ? (indexDialog - 1) : (indexDialog + 1));
             DialogMap dialogMap = currentDialogSet.Dialogs[index];
             _dialogImages[(int)dialogMap.HeroPos].sprite = dialogMap.EmotionImage;
             SequenceAppend(_dialogImages[(int)dialogMap.HeroPos], inactiveColor, _dialogImages[(int)dialogMap.HeroPos].gameObject.transform, inactiveScale);
