@@ -249,11 +249,10 @@ namespace Level.Tutorial
             _window.gameObject.SetActive(false);
             foreach (var arrow in _arrows)
             {
-                Component oneOfArrows = arrow;
                 // The ability branches rotate arrow 0 by 180 degrees, so rotation is reset before
                 // each reuse.
-                oneOfArrows.transform.eulerAngles = Vector3.zero;
-                oneOfArrows.gameObject.SetActive(false);
+                arrow.transform.eulerAngles = Vector3.zero;
+                arrow.gameObject.SetActive(false);
             }
 
             _arrowGoodDeeds1.SetActive(false);
@@ -348,33 +347,32 @@ namespace Level.Tutorial
             {
                 // Requires at least two BonusButton objects in the scene. Index 1 is taken from
                 // whatever order FindObjectsOfType returns.
-                Vector3 butnObj = UnityEngine.Object.FindObjectsOfType<Level.Bonuses.BonusButton>()[1].gameObject.transform.position;
-                var lastArr = _arrows[0];
+                Vector3 buttonPos = UnityEngine.Object.FindObjectsOfType<Level.Bonuses.BonusButton>()[1].gameObject.transform.position;
+                var arrow = _arrows[0];
                 // The arrow sits 100 units below the button and is rotated 180 degrees from its
                 // default direction. It is not added to the map, so only triggers or a click close
                 // it.
-                lastArr.position = (butnObj - new Vector3(0, 100));
-                lastArr.eulerAngles = new Vector3(0, 0, 180);
-                lastArr.gameObject.SetActive(true);
+                arrow.position = (buttonPos - new Vector3(0, 100));
+                arrow.eulerAngles = new Vector3(0, 0, 180);
+                arrow.gameObject.SetActive(true);
             }
 
             else if (tutorial.TagCollection.Contains("Ability3".Yield()))
             {
-                Vector3 butnObj = UnityEngine.Object.FindObjectsOfType<Level.Bonuses.BonusButton>()[0].gameObject.transform.position;
-                var lastArr = _arrows[0];
-                lastArr.position = butnObj - new Vector3(0,100);
-                lastArr.eulerAngles = new Vector3(0, 0, 180);
-                lastArr.gameObject.SetActive(true);
+                Vector3 buttonPos = UnityEngine.Object.FindObjectsOfType<Level.Bonuses.BonusButton>()[0].gameObject.transform.position;
+                var arrow = _arrows[0];
+                arrow.position = buttonPos - new Vector3(0,100);
+                arrow.eulerAngles = new Vector3(0, 0, 180);
+                arrow.gameObject.SetActive(true);
             }
             else if (tutorial.TagCollection.Contains("Goals".Yield()))
             {
                 var goals = UnityEngine.Object.FindObjectOfType<LevelGoalsContainer>();
-                Vector3 butnObj = Vector3.zero;
-                butnObj = goals.gameObject.transform.position;
-                var lastArr = _arrows[0];
+                Vector3 goalsPos = goals.gameObject.transform.position;
+                var arrow = _arrows[0];
                 // Subtracting (0, -120) places the arrow 120 units above the goals container.
-                lastArr.position = butnObj - new Vector3(0, -120);
-                lastArr.gameObject.SetActive(true);
+                arrow.position = goalsPos - new Vector3(0, -120);
+                arrow.gameObject.SetActive(true);
             }
 
 
@@ -392,9 +390,9 @@ namespace Level.Tutorial
             {
                 // Only the first object found in the Fire state is used. If none is found, firePos
                 // stays at the world origin.
-                var SOfFires = UnityEngine.Object.FindObjectsOfType<Belmera.Game.LevelObject.LevelObject>();
+                var levelObjects = UnityEngine.Object.FindObjectsOfType<Belmera.Game.LevelObject.LevelObject>();
                 Vector3 firePos = Vector3.zero;
-                foreach (var item in SOfFires)
+                foreach (var item in levelObjects)
                 {
                     if (item.CurrentStateName == "Fire")
                     {
