@@ -46,8 +46,7 @@ namespace Level.Bonuses
         /// </summary>
         private void Awake()
         {
-            BonusByResource[] bonusByResources = _bonusByResources;
-            foreach (BonusByResource bonusByResource in bonusByResources)
+            foreach (BonusByResource bonusByResource in _bonusByResources)
             {
                 int count = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount(bonusByResource.Resource.name);
                 if (count != 0)

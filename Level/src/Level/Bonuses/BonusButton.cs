@@ -118,10 +118,10 @@ namespace Level.Bonuses
             MaryBonusActivated = (Action<BonusButton>)Delegate.Remove(MaryBonusActivated, new Action<BonusButton>(SpawnParticles));
         }
 
-        private void SpawnParticles(BonusButton bonus)
+        private void SpawnParticles(BonusButton activatedButton)
         {
             // Particles appear on every other button except the one passed in.
-            if (!(UnityEngine.Object.Equals(bonus, this)))
+            if (!(UnityEngine.Object.Equals(activatedButton, this)))
             {
                 Vector3 position = Camera.main.ScreenToWorldPoint(base.transform.position);
                 position.z = 10f;
@@ -149,7 +149,7 @@ namespace Level.Bonuses
                 bonus.Activate();
                 SetStateForActive();
             }
-            SceneSingleton<AudioManager>.Instance.PlaySound((AudioComponent)null, _activateSound);
+            SceneSingleton<AudioManager>.Instance.PlaySound(null, _activateSound);
         }
 
         private void SetStateForCooldown()
@@ -187,7 +187,7 @@ namespace Level.Bonuses
                     _bonusActive = false;
                     _currentCooldown = 0f;
                     SetStateForCooldown();
-                    SceneSingleton<AudioManager>.Instance.PlaySound((AudioComponent)null, _deactivateSound);
+                    SceneSingleton<AudioManager>.Instance.PlaySound(null, _deactivateSound);
                     SceneSingleton<Belmera.Common.Events.EventManager>.Instance.DispatchEvent(new BonusButtonEvent(BonusButtonEventType.BonusDeactivated, _bonus));
                 }
                 return;
@@ -198,7 +198,7 @@ namespace Level.Bonuses
                 _interactable = true;
                 _currentCooldown = 0f;
                 SceneSingleton<Belmera.Common.Events.EventManager>.Instance.DispatchEvent(new BonusButtonEvent(BonusButtonEventType.BonusReady, _bonus));
-                SceneSingleton<AudioManager>.Instance.PlaySound((AudioComponent)null, _readySound);
+                SceneSingleton<AudioManager>.Instance.PlaySound(null, _readySound);
             }
         }
 
