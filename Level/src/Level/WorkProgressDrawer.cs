@@ -52,12 +52,12 @@ namespace Level
 			// Waits until the end of the frame so the target's WorkComponent reflects the replaced
 			// task before WorkTime is checked.
 			yield return new WaitForEndOfFrame();
-			var c = taskInQueue.Target.GetComponent<WorkComponent>();
-			if (c != null)
+			var workComponent = taskInQueue.Target.GetComponent<WorkComponent>();
+			if (workComponent != null)
 			{
 				// Work shorter than one second gets no bar, matching the rule in
 				// UpdateWorkComponent.
-				if (c.WorkTime >= 1)
+				if (workComponent.WorkTime >= 1)
 				{
 					Show(taskInQueue.Target);
 				}

@@ -80,12 +80,12 @@ namespace Level.ContextMenu
             // The world point under the cursor; a zero-length ray only returns colliders that
             // overlap this point.
             Vector2 realPos = new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
-            var cast = Physics2D.RaycastAll(realPos, Vector2.zero, 0);
-            foreach (var item in cast)
+            var hits = Physics2D.RaycastAll(realPos, Vector2.zero, 0);
+            foreach (var hit in hits)
             {
                 // A roof under the cursor swallows the click even when the object beneath it was
                 // hit.
-                if (item.transform.tag == "Roof")
+                if (hit.transform.tag == "Roof")
                 {
                     return;
                 }
