@@ -35,7 +35,7 @@ namespace Level.Gizborn
             SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelObject);
             // Removed in OnDestroy, otherwise the static delegate would keep calling into
             // destroyed instances.
-            OnUpdateTargets += UpgradeTarget;
+            OnUpdateTargets += RescanTargets;
             _levelObject = GetComponent<LevelObject>();
             _listTrabushetTarget = new List<BaseGizbornTarget>();
             FindTarget<BaseGizbornTarget>();
@@ -45,7 +45,7 @@ namespace Level.Gizborn
         protected virtual void OnDestroy()
         {
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelObject);
-            OnUpdateTargets -= UpgradeTarget;
+            OnUpdateTargets -= RescanTargets;
         }
 
         protected virtual void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
@@ -104,7 +104,7 @@ namespace Level.Gizborn
             }
         }
 
-        void UpgradeTarget()
+        void RescanTargets()
         {
             FindTarget<BaseGizbornTarget>();
         }
