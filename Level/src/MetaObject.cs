@@ -32,10 +32,10 @@ public class MetaObject : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    void OnLevelObjectEvent(LevelObjectEvent obj){
+    void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent){
         // Grants one unit only when this object's state changes to "AddResource", then destroys
         // itself so it cannot be collected twice.
-        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObject.CurrentStateName == "AddResource") {
+        if (levelObjectEvent.Target == levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObject.CurrentStateName == "AddResource") {
             var resourceValue = new ResourceValue();
             resourceValue.Resource = objectResource;
             resourceValue.Count = 1;

@@ -24,18 +24,18 @@ public class Nanny : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         // A single state may appear in both lists, so targets are recalculated before a shot is
         // made.
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
-            statesChooseHero.Contains(obj.Target.CurrentStateName))
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == levelObject &&
+            statesChooseHero.Contains(levelObjectEvent.Target.CurrentStateName))
         {
             CalculateListTargets();
         }
 
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
-            statesShootHero.Contains(obj.Target.CurrentStateName))
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == levelObject &&
+            statesShootHero.Contains(levelObjectEvent.Target.CurrentStateName))
         {
             Shoot();
         }

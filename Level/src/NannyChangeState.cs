@@ -30,14 +30,14 @@ public class NannyChangeState : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         foreach (var setting in settings)
         {
             // Every setting whose source state matches fires, so two settings for one state both
             // apply in list order.
-            if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == currentLevelObject &&
-                obj.Target.CurrentStateName == setting.stateNameSourceObject)
+            if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == currentLevelObject &&
+                levelObjectEvent.Target.CurrentStateName == setting.stateNameSourceObject)
             {
                 LevelObject destinationLevelObject =
                     setting.destinationObject.GetComponent<LevelObject>();

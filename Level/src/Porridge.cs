@@ -75,9 +75,9 @@ public class Porridge : MonoBehaviour
             SceneSingleton<TaskManager>.Instance.CancelTask(workerComponent.CurrentTask);
     }
 
-    private void OnTaskEvent(TaskInQueueEvent obj)
+    private void OnTaskEvent(TaskInQueueEvent taskEvent)
     {
-        if (obj.EventSubtype != TaskManagerEventType.TaskCompleted || obj.Target.Initiator != levelObject)
+        if (taskEvent.EventSubtype != TaskManagerEventType.TaskCompleted || taskEvent.Target.Initiator != levelObject)
             return;
         body.enabled = true;
         unitInPorridge.SetActive(false);

@@ -27,10 +27,10 @@ public class RobinCancelTask : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
-            statesForCancelTask.Contains(obj.Target.CurrentStateName))
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == levelObject &&
+            statesForCancelTask.Contains(levelObjectEvent.Target.CurrentStateName))
         {
             // Looks up the tagged worker on every matching event; it must exist or GetComponent
             // throws.

@@ -25,15 +25,15 @@ public class Ship : MonoBehaviour
         }
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         // A hero that reaches the finish state has all its child sprite renderers hidden; this is
         // not undone here.
-        if (obj.Target.TagCollection.Contains("Hero".Yield()) &&
-            obj.EventSubtype == LevelObjectEventType.CurrentStateChanged
-            && obj.Target.CurrentStateName == "Finish")
+        if (levelObjectEvent.Target.TagCollection.Contains("Hero".Yield()) &&
+            levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged
+            && levelObjectEvent.Target.CurrentStateName == "Finish")
         {
-            foreach (var spriteRenderer in obj.Target.GetComponentsInChildren<SpriteRenderer>())
+            foreach (var spriteRenderer in levelObjectEvent.Target.GetComponentsInChildren<SpriteRenderer>())
             {
                 spriteRenderer.enabled = false;
             }

@@ -29,11 +29,11 @@ public class SkinResourceFound : MonoBehaviour
     /// On entering the found state, grants each listed skin resource the player does not own yet,
     /// once, and announces it.
     /// </summary>
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged)
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged)
         {
-            if (levelObject == obj.Target)
+            if (levelObject == levelObjectEvent.Target)
             {
                 if (levelObject.CurrentStateName == stateFound)
                 {

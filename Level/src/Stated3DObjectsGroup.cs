@@ -33,13 +33,13 @@ public class Stated3DObjectsGroup : MonoBehaviour
     }
     
     
-    private void TriggeredEvent(LevelObjectEvent obj)
+    private void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
         // Only state changes of this group's own level object count; events for other objects are
         // ignored.
-        if (obj.Target == _levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged)
+        if (levelObjectEvent.Target == _levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged)
         {
-            DisableTools(obj.Target);
+            DisableTools(levelObjectEvent.Target);
         }
     }
 

@@ -16,15 +16,15 @@ public class SwordResourceIcon : MonoBehaviour
         OnResourceChanded();
     }
 
-    private void OnResourceChanded(ResourceValueEvent obj = null)
+    private void OnResourceChanded(ResourceValueEvent resourceValueEvent = null)
     {
         // Only additions of this icon's own resource re-check ownership; a null event always
         // re-checks.
-        if (obj!=null)
+        if (resourceValueEvent!=null)
         {
-            if (obj.EventSubtype != ResourceValueEventType.ResourceAdded)
+            if (resourceValueEvent.EventSubtype != ResourceValueEventType.ResourceAdded)
                 return;
-            if (obj.Target.Resource!=resouce)
+            if (resourceValueEvent.Target.Resource!=resouce)
                 return;
         }
         

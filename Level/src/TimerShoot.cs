@@ -33,11 +33,11 @@ public class TimerShoot : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject)
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == levelObject)
         {
-            if (statesActivateAim.Contains(obj.Target.CurrentStateName))
+            if (statesActivateAim.Contains(levelObjectEvent.Target.CurrentStateName))
             {
                 aim.SetActive(true);
                 // The countdown starts from the work time cut down to whole seconds, for example

@@ -20,16 +20,16 @@ public class TriggeredLevelObject : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    protected virtual void OnLevelObjectEvent(LevelObjectEvent obj)
+    protected virtual void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == levelObject
-            && obj.EventSubtype == LevelObjectEventType.Triggered)
+        if (levelObjectEvent.Target == levelObject
+            && levelObjectEvent.EventSubtype == LevelObjectEventType.Triggered)
         {
-            TriggeredEvent(obj);
+            TriggeredEvent(levelObjectEvent);
         }
     }
 
-    protected virtual void TriggeredEvent(LevelObjectEvent obj)
+    protected virtual void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
 
     }
