@@ -19,12 +19,12 @@ public class Stated3DObjectsGroup : MonoBehaviour
     {
         // Subscribes before the first sync so a state change after Start still reaches the stated
         // objects.
-        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(TriggeredEvent);
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         
         _statedObjects = GetComponents<Stated3DObject>().ToList();
         // SetLevelObject must have run before Start, since this reads the current state of the
         // stored level object.
-        DisableTools(_levelObject);
+        SyncStatedObjects(_levelObject);
     }
 
     public void SetLevelObject(LevelObject levelObject)
@@ -33,17 +33,17 @@ public class Stated3DObjectsGroup : MonoBehaviour
     }
     
     
-    private void TriggeredEvent(LevelObjectEvent levelObjectEvent)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         // Only state changes of this group's own level object count; events for other objects are
         // ignored.
         if (levelObjectEvent.Target == _levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged)
         {
-            DisableTools(levelObjectEvent.Target);
+            SyncStatedObjects(levelObjectEvent.Target);
         }
     }
 
-    private void DisableTools(LevelObject levelObject)
+    private void SyncStatedObjects(LevelObject levelObject)
     {
         foreach (var statedObject in _statedObjects)
         {
@@ -55,6 +55,6 @@ public class Stated3DObjectsGroup : MonoBehaviour
     // hidden group stays in step for when it shows again.
     private void OnDestroy()
     {
-        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(TriggeredEvent);
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 }

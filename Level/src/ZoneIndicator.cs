@@ -30,7 +30,7 @@ public class ZoneIndicator : MonoBehaviour
 
     private void Start()
     {
-        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelObject);
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
 
         _workComponent = GetComponent<WorkComponent>();
         _levelObject = GetComponent<LevelObject>();
@@ -39,9 +39,9 @@ public class ZoneIndicator : MonoBehaviour
     }
     private void OnDestroy()
     {
-        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelObject);
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
-    private void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         if (levelObjectEvent.Target != _levelObject || levelObjectEvent.EventSubtype != LevelObjectEventType.CurrentStateChanged)
         {
