@@ -68,11 +68,11 @@ public class Nanny : MonoBehaviour
     /// </summary>
     private void ResetShoot()
     {
-        string strResult = "";
-        var arrayChar = levelObject.CurrentStateName.Where(c => char.IsDigit(c));
-        var combinedResult = string.Join(strResult, arrayChar);
-        int.TryParse(combinedResult, out var num);
-        levelObject.CurrentStateName = "Idle " + num;
+        string separator = "";
+        var digits = levelObject.CurrentStateName.Where(c => char.IsDigit(c));
+        var combinedResult = string.Join(separator, digits);
+        int.TryParse(combinedResult, out var number);
+        levelObject.CurrentStateName = "Idle " + number;
     }
 
     private void Shoot()

@@ -96,10 +96,10 @@ public class Porridge : MonoBehaviour
 
         if (IsBusy) return true;
         
-        (Waypoint waypoint, float distance) p = workComponent.GetNearestFreeWaypointWithDistance(basePoint.AffectedEdges);
+        (Waypoint waypoint, float distance) nearest = workComponent.GetNearestFreeWaypointWithDistance(basePoint.AffectedEdges);
         
         // Busy when no free waypoint is reachable from the heroes flag's edges.
-        return p.waypoint == null;
+        return nearest.waypoint == null;
     }
     
     protected void CurrentLevelState(LevelObjectEvent levelObjectEvent)

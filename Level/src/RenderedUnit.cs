@@ -71,26 +71,26 @@ public class RenderedUnit : MonoBehaviour, IAnimatorProvider
         material.SetTexture("RenTexture2D", renderTeture);
 
         // SetObject marks the camera as taken, so later units get another camera.
-        GameObject obj = camera.SetObject(prefab);
+        GameObject unit3D = camera.SetObject(prefab);
 
-        animator3D = obj.GetComponentInChildren<Animator>();
+        animator3D = unit3D.GetComponentInChildren<Animator>();
 
         // Rotator and runner wiring happens only when the level object has no Animator of its own.
         if (levelObject.GetComponent<Animator>() == null)
-            SetComponents(obj);
+            SetComponents(unit3D);
 
         if (rotate)
-            obj.transform.rotation = Quaternion.Euler( 0, rotationY, 0);
+            unit3D.transform.rotation = Quaternion.Euler( 0, rotationY, 0);
 
         RenderUnitCompleteHandler?.Invoke(Animator3D);
         isInited = true;
     }
 
-    private void SetComponents(GameObject obj)
+    private void SetComponents(GameObject unit3D)
     {
-        obj.GetComponentInChildren<Rotator>().SetRunner(gameObject.GetComponent<RunnerComponent>());
-        obj.GetComponentInChildren<Rotator>().SetLevelObject(levelObject);
-        obj.GetComponentInChildren<Stated3DObjectsGroup>()?.SetLevelObject(levelObject);
+        unit3D.GetComponentInChildren<Rotator>().SetRunner(gameObject.GetComponent<RunnerComponent>());
+        unit3D.GetComponentInChildren<Rotator>().SetLevelObject(levelObject);
+        unit3D.GetComponentInChildren<Stated3DObjectsGroup>()?.SetLevelObject(levelObject);
         levelObject.SetAnimator(animator3D);
 
         RunnerComponent runner = GetComponent<RunnerComponent>();

@@ -34,10 +34,10 @@ public class RendererCamera : MonoBehaviour
 
     public GameObject SetObject(GameObject prefab)
     {
-        GameObject obj = Instantiate(prefab, transform.position, Quaternion.identity);
-        obj.transform.SetParent(transform);
+        GameObject instance = Instantiate(prefab, transform.position, Quaternion.identity);
+        instance.transform.SetParent(transform);
         // Nothing shown sets the camera free again, so each camera serves one object.
         IsFree = false;
-        return obj;
+        return instance;
     }
 }

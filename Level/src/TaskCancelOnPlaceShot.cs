@@ -18,13 +18,13 @@ public class TaskCancelOnPlaceShot : MonoBehaviour
     /// </summary>
     private void OnGizbornShot()
     {
-        var component = GetComponent<WorkComponent>();
-        if (component == null)
+        var workComponent = GetComponent<WorkComponent>();
+        if (workComponent == null)
         {
             return;
         }
 
-        var task = component.CurrentTask;
+        var task = workComponent.CurrentTask;
         if (task == null)
         {
             return;
