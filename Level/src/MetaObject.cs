@@ -48,11 +48,10 @@ public class MetaObject : MonoBehaviour
         // LevelNum must parse as an integer, and the level config must be a
         // CountryHeroesLevelConfig.
         levelNum = int.Parse((SceneSingleton<GameLevel>.Instance.LevelConfig as Level.CountryHeroesLevelConfig).LevelNum);
-        int metaLevelNum = 0;
         foreach (var resource in metaResources) {
             // Each resource name must be resourceName followed by digits, e.g. "meta7" with
             // resourceName "meta" gives 7; any other name throws.
-            metaLevelNum = int.Parse(resource.name.Replace(resourceName, string.Empty));
+            int metaLevelNum = int.Parse(resource.name.Replace(resourceName, string.Empty));
             if (levelNum == metaLevelNum) {
                 objectResource = resource;
                 break;

@@ -86,15 +86,15 @@ public class Wardrobe : MonoBehaviour{
         }
     }
 
-    void OnClick(bool arg){
-        UpdateSkins(arg);
+    void OnClick(bool isOn){
+        UpdateSkins(isOn);
     }
 
     
-    protected virtual void UpdateSkins(bool arg){
+    protected virtual void UpdateSkins(bool isOn){
         // Toggle groups fire false for the toggle being switched off; only the toggle being
         // switched on updates the skin.
-        if (!arg) return;
+        if (!isOn) return;
         
         foreach (var toggle in toggles) {
             if (toggle.isOn) {

@@ -11,8 +11,8 @@ public class WardrobeWhitey : Wardrobe{
     [SerializeField] private SpriteRenderer dogBed;
     [SerializeField] private GameObject dish;
 
-    protected override void UpdateSkins(bool arg){
-        if (!arg) return;
+    protected override void UpdateSkins(bool isOn){
+        if (!isOn) return;
         
         foreach (var toggle in toggles) {
             if (toggle.isOn) {
