@@ -74,7 +74,7 @@ public class ResourceMarket : MonoBehaviour
     {
         if (SceneSingleton<GameLevel>.Instance == null)
             return 0;
-        return (int)SceneSingleton<GameLevel>.Instance.GetResourceCount(resource);
+        return SceneSingleton<GameLevel>.Instance.GetResourceCount(resource);
     }
 
     public static int GetResourceInGame(string resourceName)
@@ -83,7 +83,7 @@ public class ResourceMarket : MonoBehaviour
             return 0;
         // First throws if the level has no resource with this name.
         var r = SceneSingleton<GameLevel>.Instance.OnLevelResources.First(x => x.Resource.name == resourceName).Resource;
-        return (int)SceneSingleton<GameLevel>.Instance.GetResourceCount(r);
+        return SceneSingleton<GameLevel>.Instance.GetResourceCount(r);
     }
 
     public static void SavePersistentResource(string resourceName, int value)
