@@ -32,10 +32,10 @@ public class MetaObject : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    void OnLevelObjectEvent(LevelObjectEvent obj){
+    void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent){
         // Grants one unit only when this object's state changes to "AddResource", then destroys
         // itself so it cannot be collected twice.
-        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObject.CurrentStateName == "AddResource") {
+        if (levelObjectEvent.Target == levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObject.CurrentStateName == "AddResource") {
             var resourceValue = new ResourceValue();
             resourceValue.Resource = objectResource;
             resourceValue.Count = 1;
@@ -48,11 +48,10 @@ public class MetaObject : MonoBehaviour
         // LevelNum must parse as an integer, and the level config must be a
         // CountryHeroesLevelConfig.
         levelNum = int.Parse((SceneSingleton<GameLevel>.Instance.LevelConfig as Level.CountryHeroesLevelConfig).LevelNum);
-        int metaLevelNum = 0;
         foreach (var resource in metaResources) {
             // Each resource name must be resourceName followed by digits, e.g. "meta7" with
             // resourceName "meta" gives 7; any other name throws.
-            metaLevelNum = int.Parse(resource.name.Replace(resourceName, string.Empty));
+            int metaLevelNum = int.Parse(resource.name.Replace(resourceName, string.Empty));
             if (levelNum == metaLevelNum) {
                 objectResource = resource;
                 break;

@@ -24,18 +24,18 @@ public class Nanny : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         // A single state may appear in both lists, so targets are recalculated before a shot is
         // made.
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
-            statesChooseHero.Contains(obj.Target.CurrentStateName))
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == levelObject &&
+            statesChooseHero.Contains(levelObjectEvent.Target.CurrentStateName))
         {
             CalculateListTargets();
         }
 
-        if (obj.EventSubtype == LevelObjectEventType.CurrentStateChanged && obj.Target == levelObject &&
-            statesShootHero.Contains(obj.Target.CurrentStateName))
+        if (levelObjectEvent.EventSubtype == LevelObjectEventType.CurrentStateChanged && levelObjectEvent.Target == levelObject &&
+            statesShootHero.Contains(levelObjectEvent.Target.CurrentStateName))
         {
             Shoot();
         }
@@ -68,11 +68,11 @@ public class Nanny : MonoBehaviour
     /// </summary>
     private void ResetShoot()
     {
-        string strResult = "";
-        var arrayChar = levelObject.CurrentStateName.Where(c => char.IsDigit(c));
-        var combinedResult = string.Join(strResult, arrayChar);
-        int.TryParse(combinedResult, out var num);
-        levelObject.CurrentStateName = "Idle " + num;
+        string separator = "";
+        var digits = levelObject.CurrentStateName.Where(c => char.IsDigit(c));
+        var combinedResult = string.Join(separator, digits);
+        int.TryParse(combinedResult, out var number);
+        levelObject.CurrentStateName = "Idle " + number;
     }
 
     private void Shoot()

@@ -75,9 +75,9 @@ public class Porridge : MonoBehaviour
             SceneSingleton<TaskManager>.Instance.CancelTask(workerComponent.CurrentTask);
     }
 
-    private void OnTaskEvent(TaskInQueueEvent obj)
+    private void OnTaskEvent(TaskInQueueEvent taskEvent)
     {
-        if (obj.EventSubtype != TaskManagerEventType.TaskCompleted || obj.Target.Initiator != levelObject)
+        if (taskEvent.EventSubtype != TaskManagerEventType.TaskCompleted || taskEvent.Target.Initiator != levelObject)
             return;
         body.enabled = true;
         unitInPorridge.SetActive(false);
@@ -96,10 +96,10 @@ public class Porridge : MonoBehaviour
 
         if (IsBusy) return true;
         
-        (Waypoint waypoint, float distance) p = workComponent.GetNearestFreeWaypointWithDistance(basePoint.AffectedEdges);
+        (Waypoint waypoint, float distance) nearest = workComponent.GetNearestFreeWaypointWithDistance(basePoint.AffectedEdges);
         
         // Busy when no free waypoint is reachable from the heroes flag's edges.
-        return p.waypoint == null;
+        return nearest.waypoint == null;
     }
     
     protected void CurrentLevelState(LevelObjectEvent levelObjectEvent)
