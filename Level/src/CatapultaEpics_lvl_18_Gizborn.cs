@@ -10,9 +10,9 @@ public class CatapultaEpics_lvl_18_Gizborn : BaseGizborn
 {
     [SerializeField] [StatesListSelector] private LevelObjectStatesList statesActions;
 
-    protected override void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
+    protected override void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        base.CurrentLevelObject(levelObjectEvent);
+        base.OnLevelObjectEvent(levelObjectEvent);
         
         // When the object enters any listed state, every target is set to caught and one shoot
         // event fires per target.

@@ -48,7 +48,7 @@ public class Porridge : MonoBehaviour
         workComponent = GetComponent<WorkComponent>();
         basePoint = GameObject.FindGameObjectWithTag("HeroesFlag").GetComponent<NavGraphPoint>();
         collider2D = GetComponent<CircleCollider2D>();
-        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelState);
+        SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         // The static counter is reset when the level's heroes go, so the handler fires for the
         // first hero started in each level.
         countSpawnHeroes++;
@@ -102,7 +102,7 @@ public class Porridge : MonoBehaviour
         return nearest.waypoint == null;
     }
     
-    protected void CurrentLevelState(LevelObjectEvent levelObjectEvent)
+    protected void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
         if (levelObjectEvent.Target != levelObject)
             return;
@@ -116,7 +116,7 @@ public class Porridge : MonoBehaviour
     protected void OnDestroy()
     {
         countSpawnHeroes = 0;
-        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelState);
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<TaskInQueueEvent>(OnTaskEvent);
     }
 }

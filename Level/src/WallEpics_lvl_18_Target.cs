@@ -6,9 +6,9 @@ public class WallEpics_lvl_18_Target : BaseGizbornTarget
 {
     [SerializeField] [StatesListSelector] private LevelObjectStatesList statesActions;
 
-    protected override void CurrentLevelState(LevelObjectEvent levelObjectEvent)
+    protected override void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        base.CurrentLevelState(levelObjectEvent);
+        base.OnLevelObjectEvent(levelObjectEvent);
 
         // Matching states are checked but no action follows yet.
         if (statesActions.Contains(levelObjectEvent.Target.CurrentStateName))

@@ -32,7 +32,7 @@ namespace Level.Gizborn
 
         protected virtual void Start()
         {
-            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelObject);
+            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
             // Removed in OnDestroy, otherwise the static delegate would keep calling into
             // destroyed instances.
             OnUpdateTargets += RescanTargets;
@@ -44,11 +44,11 @@ namespace Level.Gizborn
         
         protected virtual void OnDestroy()
         {
-            SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelObject);
+            SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
             OnUpdateTargets -= RescanTargets;
         }
 
-        protected virtual void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
+        protected virtual void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
         {
             // The event manager broadcasts every level object's events, so only this object's own
             // events are handled.

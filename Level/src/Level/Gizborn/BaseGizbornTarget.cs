@@ -20,12 +20,12 @@ namespace Level.Gizborn
         protected virtual void Start()
         {
             _levelObject = GetComponent<LevelObject>();
-            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelState);
+            SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         }
 
         protected virtual void OnDestroy()
         {
-            SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelState);
+            SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         }
 
         public bool IsCalculateBusy() => _busy;
@@ -36,7 +36,7 @@ namespace Level.Gizborn
             _levelObject.CurrentStateName = _stateCatched;
         }
 
-        protected virtual void CurrentLevelState(LevelObjectEvent levelObjectEvent)
+        protected virtual void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
         {
             if (levelObjectEvent.Target == _levelObject && _statesRelease.Contains(levelObjectEvent.Target.CurrentStateName))
             {
