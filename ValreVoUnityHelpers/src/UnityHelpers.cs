@@ -10,32 +10,32 @@ namespace ValreVo.UnityHelpers
    {
       public static Transform[] GetAllChildren(this Transform transform)
       {
-         Transform[] array = new Transform[transform.childCount];
+         Transform[] children = new Transform[transform.childCount];
 
          for (int i = 0; i < transform.childCount; i++)
          {
-            array[i] = transform.GetChild(i);
+            children[i] = transform.GetChild(i);
          }
 
-         return array;
+         return children;
       }
 
       public static Transform[] GetParentsToRoot(this Transform transform)
       {
-         var list = new List<Transform>();
+         var parents = new List<Transform>();
 
          // Caps the walk at 100 ancestors; deeper hierarchies are cut off with an error.
-         int wasteResources = 0;
+         int depth = 0;
          Transform parentTransform = transform.parent;
 
          while (parentTransform != null)
          {
-            list.Add(parentTransform);
+            parents.Add(parentTransform);
             parentTransform = parentTransform.parent;
 
-            wasteResources++;
+            depth++;
 
-            if (wasteResources == 100)
+            if (depth == 100)
             {
                Debug.LogError("Search depth == 100, breaking loop");
 
@@ -44,9 +44,9 @@ namespace ValreVo.UnityHelpers
          }
 
          // Reversed so the root comes first and the direct parent last.
-         list.Reverse();
+         parents.Reverse();
 
-         return list.ToArray();
+         return parents.ToArray();
       }
 
       /// <summary>
