@@ -23,7 +23,7 @@ namespace ValreVo.UnityHelpers
         /// <summary>
         /// Null in gives null out; otherwise the result has the same length and order as the input.
         /// </summary>
-        public static Y[] Select<T, Y>(this T[] array, Func<T, Y> predicate)
+        public static Y[] Select<T, Y>(this T[] array, Func<T, Y> selector)
         {
             if (array == null)
             {
@@ -34,7 +34,7 @@ namespace ValreVo.UnityHelpers
 
             for (var i = 0; i < result.Length; i++)
             {
-                result[i] = predicate(array[i]);
+                result[i] = selector(array[i]);
             }
 
             return result;
@@ -274,9 +274,9 @@ namespace ValreVo.UnityHelpers
         /// </summary>
         public static T[] ConcatUniq<T>(this T[] array, T[] items)
         {
-            T[] result = items.Except(array).ToArray();
+            T[] newItems = items.Except(array).ToArray();
 
-            return array.ConcatMany(result);
+            return array.ConcatMany(newItems);
         }
 
         public static T Random<T>(this IList<T> list)
