@@ -75,7 +75,7 @@ public class DialogTests
     [Fact]
     public void AfterLevelDialogOpensOnceStepsLinesAndSavesSeen()
     {
-        using var logged = new Tests.Support.LoggedErrors();
+        using var logged = new Support.LoggedErrors();
         Load("level_3");
         Assert.Equal((true, false, Color.white, (0.6f, 0.5f)), (_window.activeSelf, _canvas.activeSelf, _heroes[0].color, Scales));
         Assert.Equal(("Robin", "There is no way there!", 1f), (Line(0).LeftTextName.text, Line(0).LeftTextDialog.text, Line(0).LeftTextDialog.color.a));

@@ -113,10 +113,10 @@ public class MapTests
     [Fact]
     public void MenuButtonsLoadTheirScenes()
     {
-        var map = new GameObject("Menu").AddComponent<MetaMenuUI>();
-        map.gameObject.AddComponent<MetaLoader>().LoadMeta();
+        var menu = new GameObject("Menu").AddComponent<MetaMenuUI>();
+        menu.gameObject.AddComponent<MetaLoader>().LoadMeta();
         Assert.Equal("Meta", SceneManager.GetActiveScene().name);
-        map.LoadMapScene();
+        menu.LoadMapScene();
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
 }

@@ -164,7 +164,7 @@ namespace Tests.Game
             Assert.True(points[1] == null);
             Assert.Equal("Ready", ram.CurrentStateName);
             ram.gameObject.SetActive(false);
-            using var logged = new Tests.Support.LoggedErrors();
+            using var logged = new LoggedErrors();
             ram.gameObject.SetActive(true);
             Assert.Empty(logged.Messages);
         }
