@@ -6,7 +6,7 @@ using Level.Gizborn;
 using UnityEngine;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J3;
+using static Tests.Game.Kit;
 
 namespace Tests.Game;
 

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J3;
+using static Tests.Game.Kit;
 
 namespace Tests.Game;
 
@@ -40,7 +40,7 @@ public class NannyTests
 
     private Porridge Hero(string name)
     {
-        var go = J3.Hero(name);
+        var go = Kit.Hero(name);
         go.AddComponent<CircleCollider2D>();
         new GameObject("Unit", typeof(Animator)).transform.SetParent(go.transform);
         go.transform.GetChild(0).gameObject.SetActive(false);
@@ -61,7 +61,7 @@ public class NannyTests
         SceneManager.LoadScene("level_nanny");
         var robin = Hero("Robin");
         var john = Hero("John");
-        J3.Hero("Will").SetActive(true);
+        Kit.Hero("Will").SetActive(true);
         Host.RunFrames(1);
         Assert.Equal("Idle 1", _nanny.CurrentStateName);
         john.SelectStatePorridge();

@@ -14,12 +14,12 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J2;
+using static Tests.Game.Gui;
 
 namespace Tests.Game;
 
 // A fresh engine, a new profile and the services that outlive scenes.
-internal static class J2
+internal static class Gui
 {
     public static void Services()
     {

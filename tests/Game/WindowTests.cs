@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J3;
+using static Tests.Game.Kit;
 
 namespace Tests.Game;
 

@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J2;
+using static Tests.Game.Gui;
 
 namespace Tests.Game;
 
