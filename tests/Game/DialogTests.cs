@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J2;
+using static Tests.Game.Gui;
 
 namespace Tests.Game;
 
@@ -75,7 +75,7 @@ public class DialogTests
     [Fact]
     public void AfterLevelDialogOpensOnceStepsLinesAndSavesSeen()
     {
-        using var logged = new Tests.Support.LoggedErrors();
+        using var logged = new Support.LoggedErrors();
         Load("level_3");
         Assert.Equal((true, false, Color.white, (0.6f, 0.5f)), (_window.activeSelf, _canvas.activeSelf, _heroes[0].color, Scales));
         Assert.Equal(("Robin", "There is no way there!", 1f), (Line(0).LeftTextName.text, Line(0).LeftTextDialog.text, Line(0).LeftTextDialog.color.a));

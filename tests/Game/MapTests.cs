@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.J2;
+using static Tests.Game.Gui;
 
 namespace Tests.Game;
 
@@ -113,10 +113,10 @@ public class MapTests
     [Fact]
     public void MenuButtonsLoadTheirScenes()
     {
-        var map = new GameObject("Menu").AddComponent<MetaMenuUI>();
-        map.gameObject.AddComponent<MetaLoader>().LoadMeta();
+        var menu = new GameObject("Menu").AddComponent<MetaMenuUI>();
+        menu.gameObject.AddComponent<MetaLoader>().LoadMeta();
         Assert.Equal("Meta", SceneManager.GetActiveScene().name);
-        map.LoadMapScene();
+        menu.LoadMapScene();
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
 }
