@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Gui;
+using static Tests.Game.UiScene;
 
 namespace Tests.Game;
 

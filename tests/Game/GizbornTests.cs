@@ -6,7 +6,7 @@ using Level.Gizborn;
 using UnityEngine;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Kit;
+using static Tests.Game.LevelScene;
 
 namespace Tests.Game;
 

@@ -20,11 +20,11 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Kit;
+using static Tests.Game.LevelScene;
 
 namespace Tests.Game;
 
-internal static class Kit
+internal static class LevelScene
 {
     private static string SavePath => Path.Combine(Application.persistentDataPath, "Player.json");
     public static CountryHeroesPlayerProfile Saved() => JsonSerializer.Deserialize<CountryHeroesPlayerProfile>(File.ReadAllText(SavePath), new JsonSerializerOptions { IncludeFields = true });

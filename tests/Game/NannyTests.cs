@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Kit;
+using static Tests.Game.LevelScene;
 
 namespace Tests.Game;
 
@@ -40,7 +40,7 @@ public class NannyTests
 
     private Porridge Hero(string name)
     {
-        var go = Kit.Hero(name);
+        var go = LevelScene.Hero(name);
         go.AddComponent<CircleCollider2D>();
         new GameObject("Unit", typeof(Animator)).transform.SetParent(go.transform);
         go.transform.GetChild(0).gameObject.SetActive(false);
@@ -61,7 +61,7 @@ public class NannyTests
         SceneManager.LoadScene("level_nanny");
         var robin = Hero("Robin");
         var john = Hero("John");
-        Kit.Hero("Will").SetActive(true);
+        LevelScene.Hero("Will").SetActive(true);
         Host.RunFrames(1);
         Assert.Equal("Idle 1", _nanny.CurrentStateName);
         john.SelectStatePorridge();

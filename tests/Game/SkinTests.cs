@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Kit;
+using static Tests.Game.LevelScene;
 
 namespace Tests.Game;
 
@@ -33,7 +33,7 @@ public class SkinWardrobeTests
     /// <summary>A wardrobe with standard, thief (owned) and rich toggles in a group.</summary>
     private void Wardrobe(SpriteRenderer bed = null, GameObject dish = null)
     {
-        var w = bed != null;
+        var whitey = bed != null;
         var root = Inactive("Wardrobe");
         var group = root.AddComponent<ToggleGroup>();
         Add<LocalizationKeyTooltip>(root, "key", "ROBIN");
@@ -43,11 +43,11 @@ public class SkinWardrobeTests
             t.transform.SetParent(root.transform);
             _toggles.Add(t.AddComponent<Toggle>());
             _toggles[^1].group = group;
-            var set = Set((ClothesSet)t.AddComponent(w ? typeof(WhiteySet) : typeof(ClothesSet)), "skinType", skin, "sprite", Spr(skin + ""), "resource", resource);
-            if (w) Set(set, "spriteDogBed", Spr("bed" + skin), "dish", skin > 0);
+            var set = Set((ClothesSet)t.AddComponent(whitey ? typeof(WhiteySet) : typeof(ClothesSet)), "skinType", skin, "sprite", Spr(skin + ""), "resource", resource);
+            if (whitey) Set(set, "spriteDogBed", Spr("bed" + skin), "dish", skin > 0);
         }
-        var wardrobe = Set((Wardrobe)root.AddComponent(w ? typeof(WardrobeWhitey) : typeof(Wardrobe)), "hero", w ? HeroSkinType.WHITHEY : HeroSkinType.ROBIN, "unit", _unit);
-        if (w) Set(wardrobe, "dogBed", bed, "dish", dish);
+        var wardrobe = Set((Wardrobe)root.AddComponent(whitey ? typeof(WardrobeWhitey) : typeof(Wardrobe)), "hero", whitey ? HeroSkinType.WHITHEY : HeroSkinType.ROBIN, "unit", _unit);
+        if (whitey) Set(wardrobe, "dogBed", bed, "dish", dish);
         wardrobe.gameObject.SetActive(true);
         Host.RunFrames(1);
     }

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Gui;
+using static Tests.Game.UiScene;
 
 namespace Tests.Game;
 

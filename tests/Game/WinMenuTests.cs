@@ -14,12 +14,12 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Gui;
+using static Tests.Game.UiScene;
 
 namespace Tests.Game;
 
 // A fresh engine, a new profile and the services that outlive scenes.
-internal static class Gui
+internal static class UiScene
 {
     public static void Services()
     {

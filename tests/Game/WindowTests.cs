@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static ModelScene;
-using static Tests.Game.Kit;
+using static Tests.Game.LevelScene;
 
 namespace Tests.Game;
 
