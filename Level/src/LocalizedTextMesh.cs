@@ -12,7 +12,7 @@ public class LocalizedTextMesh : MonoBehaviour
 
 	private void UpdateText()
 	{
-		var textMeshField = base.gameObject.GetComponent<TextMeshProUGUI>();
+		var textMeshField = gameObject.GetComponent<TextMeshProUGUI>();
 		if (string.IsNullOrEmpty(_localizationKey))
 		{
 			textMeshField.text = "";

@@ -123,9 +123,9 @@ namespace Level.Bonuses
             // Particles appear on every other button except the one passed in.
             if (!(UnityEngine.Object.Equals(activatedButton, this)))
             {
-                Vector3 position = Camera.main.ScreenToWorldPoint(base.transform.position);
+                Vector3 position = Camera.main.ScreenToWorldPoint(transform.position);
                 position.z = 10f;
-                UnityEngine.Object.Instantiate(_particles, position, Quaternion.identity, base.transform);
+                UnityEngine.Object.Instantiate(_particles, position, Quaternion.identity, transform);
             }
         }
 
@@ -226,7 +226,7 @@ namespace Level.Bonuses
         {
             if (!string.IsNullOrEmpty(_tooltip))
             {
-                SceneSingleton<Tooltip>.Instance.Show(null, _tooltip, base.transform, -1f, false, 0f);
+                SceneSingleton<Tooltip>.Instance.Show(null, _tooltip, transform, -1f, false, 0f);
             }
         }
 
