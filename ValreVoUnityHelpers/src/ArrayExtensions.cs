@@ -23,7 +23,7 @@ namespace ValreVo.UnityHelpers
         /// <summary>
         /// Null in gives null out; otherwise the result has the same length and order as the input.
         /// </summary>
-        public static Y[] Select<T, Y>(this T[] array, Func<T, Y> selector)
+        public static Y[] Select<T, Y>(this T[] array, Func<T, Y> predicate)
         {
             if (array == null)
             {
@@ -34,7 +34,7 @@ namespace ValreVo.UnityHelpers
 
             for (var i = 0; i < result.Length; i++)
             {
-                result[i] = selector(array[i]);
+                result[i] = predicate(array[i]);
             }
 
             return result;
