@@ -85,7 +85,7 @@ public class AchievementCounter : MonoBehaviour
     {
         profile = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
 
-        // Game mode 0 always counts as three stars for the results window.
+        // Free mode always counts as three stars for the results window.
         if (profile.GameMode == GameMode.Free) starsCount = 3;
 
         GameMode mode = profile.GameMode;
